@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using UnityEngine;
+using SVGImporter;
 using Facebook.MiniJSON;
 
 using PRIRORA.UI;

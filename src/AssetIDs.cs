@@ -84,7 +84,10 @@ public enum PrefabID
 	/// <summary>
 	/// Size is last, so it equals the number of members, markers included.
 	/// </summary>
-	Size
+	Size,
+
+	CharacterStartIndex = Nerd_Senpai,
+	ThemeStartIndex = BG1
 
 }
 
@@ -367,7 +370,12 @@ public enum SVGAssetID
 
 	ITEM_END,
 
-	Size
+	Size,
+
+	ItemStartIndex = Stuffed_Bear,
+	HufferFullStartIndex = Basic_Huffer_FULL,
+	HufferHalfStartIndex = Basic_Huffer_HALF,
+	HufferEmptyStartIndex = Basic_Huffer_NONE
 
 }
 
@@ -377,10 +385,12 @@ public enum SVGAssetID
 #region Material ID's
 
 /// <summary>
-/// Size is the only member, so its value is 0.
+/// NONE is the only material, equal to default(MaterialID).
 /// </summary>
 public enum MaterialID
 {
+
+	NONE = 0,
 
 	Size
 

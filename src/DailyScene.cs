@@ -5,7 +5,6 @@ using UnityEngine;
 using PRIRORA.Animation;
 using SVGImporter;
 using PRIRORA.UI;
-using JsonFx.Json;
 
 public class DailyScene : Scene
 {

@@ -26,6 +26,11 @@ public class GameParam {
     public static int MAX_GEMS = 99999;
 
     /// <summary>
+    /// The placeholder player name that the tutorial saves until the player picks a name.
+    /// </summary>
+    public const string PLAYER_NAME_FOR_DEV = "\n\n\n\n\n";
+
+    /// <summary>
     /// HEART_LEVEL_ZERO is the fallback colour GetHeartColor returns for any level outside 0..4.
     /// </summary>
     private static readonly Color HEART_LEVEL_ZERO = new Color(0.23529412f, 0.15686275f, 0.13725491f);

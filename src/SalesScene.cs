@@ -197,7 +197,7 @@ public class SalesScene : Scene
 					{
 						// Later rows are clones of row 0 after it has been filled, then
 						// overwritten; any field left unset here keeps row 0's value.
-						objList[i] = (Instantiate(objList[0].gameObject) as GameObject).transform;
+						objList[i] = (GameObject.Instantiate(objList[0].gameObject) as GameObject).transform;
 						objList[i].parent = objList[0].parent;
 						objList[i].localScale = objList[0].localScale;
 

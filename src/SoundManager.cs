@@ -60,7 +60,7 @@ public class SoundManager : Manager {
 			Debug.Log("BGM prefab: " + id.ToString() + " could not be found");
 			return null;
 		}
-		GameObject source = Instantiate(loaded) as GameObject;
+		GameObject source = GameObject.Instantiate(loaded) as GameObject;
 		// Parenting under the sound root lets StopBGM and _Dispose find and destroy it with the
 		// rest.
 		source.transform.parent = m_soundRoot.transform;
@@ -101,7 +101,7 @@ public class SoundManager : Manager {
 			Debug.Log("SFX prefab: " + id.ToString() + " could not be found");
 			return null;
 		}
-		GameObject source = Instantiate(loaded) as GameObject;
+		GameObject source = GameObject.Instantiate(loaded) as GameObject;
 		source.transform.parent = m_soundRoot.transform;
 		AudioSource source_a = source.GetComponent<AudioSource>();
 		if (source_a == null) {

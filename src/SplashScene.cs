@@ -87,7 +87,7 @@ public class SplashScene : Scene {
 			return;
 		}
 
-		m_splashBg = Instantiate(m_splashPrefab) as GameObject;
+		m_splashBg = GameObject.Instantiate(m_splashPrefab) as GameObject;
 		m_splashBg.transform.parent = Root.transform;
 		if (m_splashBg == null) {
 			return;

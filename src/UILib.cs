@@ -68,7 +68,7 @@ public static class UILib{
 	/// </summary>
 	/// <param name="buttonRoot">Button root.</param>
 	/// <param name="onSuccess">On callback.</param>
-	public static UIButton AddDefaultButton(Transform buttonRoot, UIButton.ButtonDelegate onSuccess)//onSuccness, SetAnimType, AddButton
+	public static UIButton AddDefaultButton(this Transform buttonRoot, UIButton.ButtonDelegate onSuccess)//onSuccness, SetAnimType, AddButton
 	{
 		if( buttonRoot == null || SceneManager.Instance == null )
 			return null;

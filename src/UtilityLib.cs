@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class UtilityLib
+public static class UtilityLib
 {
 	// Returns true if any one of the object are null
 	public static bool CheckIfOneIsNull(params System.Object[] param)
@@ -113,7 +113,7 @@ public class UtilityLib
     }
 
     // Safely sets the GameObject active
-    public static void SafeSetActive(Transform gameObj, bool isActive)
+    public static void SafeSetActive(this Transform gameObj, bool isActive)
     {
         if (gameObj != null)
             SafeSetActive(gameObj.gameObject, isActive);
@@ -127,7 +127,7 @@ public class UtilityLib
     }
 
     // Sets the lossy scale of a GameObject using its transform
-    public static void SetLossyScale(Transform trans, Vector3 newScale)
+    public static void SetLossyScale(this Transform trans, Vector3 newScale)
     {
         if (trans == null)
             return;

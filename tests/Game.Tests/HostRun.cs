@@ -1,0 +1,47 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+/// <summary>
+/// Starts the host as its own process, as a player would, feeds it a command script and returns
+/// what it printed. Every run gets fresh statics, like a real start of the app.
+/// </summary>
+public static class HostRun
+{
+	public static string NewDataFolder()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	public static string Run(string dataDir, params string[] commands)
+	{
+		ProcessStartInfo info = new ProcessStartInfo("dotnet");
+		info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
+		info.ArgumentList.Add("--data");
+		info.ArgumentList.Add(dataDir);
+		info.RedirectStandardInput = true;
+		info.RedirectStandardOutput = true;
+		info.UseShellExecute = false;
+		using (Process process = Process.Start(info))
+		{
+			var output = process.StandardOutput.ReadToEndAsync();
+			process.StandardInput.Write(string.Join("\n", commands) + "\n");
+			process.StandardInput.Close();
+			if (!process.WaitForExit(300000))
+				process.Kill();
+			return output.Result;
+		}
+	}
+
+	/// <summary>The lines printed by the last `screen` command of the output.</summary>
+	public static string LastScreen(string output)
+	{
+		int start = output.LastIndexOf("> screen", StringComparison.Ordinal);
+		if (start < 0)
+			return "";
+		int end = output.IndexOf("\n> ", start + 1, StringComparison.Ordinal);
+		return end < 0 ? output.Substring(start) : output.Substring(start, end - start);
+	}
+}

@@ -5,6 +5,7 @@ using UnityEngine;
 
 using Facebook.MiniJSON;
 
+using SVGImporter.Document;
 using PRIRORA.UI;
 
 public partial class AlbumScene : Scene

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// The engine's player loop, driven from outside (the host and the tests); the game never
-	/// calls it. See notes/engine-api.md.
+	/// calls it. The README describes how the host uses it.
 	/// </summary>
 	public static class Player
 	{

@@ -31,7 +31,7 @@ public static class AnimationLib
 	{
 		Transform trans = obj.transform;
 		Vector3 start = trans.position;
-		return _Play(obj, duration, isLooping, delegate(float t) { trans.position = Vector3.Lerp(start, target, isLooping ? t - Mathf.Floor(t) : t); });
+		return _Play(obj, duration, isLooping, delegate(float t) { trans.position = Vector3.Lerp(start, target, isLooping ? t - Mathf.FloorToInt(t) : t); });
 	}
 
 	public static AnimationBehavior LerpLocalScaleGameObject(GameObject obj, Vector3 target, float duration)
@@ -44,13 +44,13 @@ public static class AnimationLib
 	public static AnimationBehavior PingPongLocalPosGameObject(GameObject obj, Vector3 from, Vector3 to, float speed)
 	{
 		Transform trans = obj.transform;
-		return _Play(obj, 1f / speed, true, delegate(float t) { trans.localPosition = Vector3.Lerp(from, to, Mathf.PingPong(t, 1f)); });
+		return _Play(obj, 1f / speed, true, delegate(float t) { trans.localPosition = Vector3.Lerp(from, to, _PingPong(t)); });
 	}
 
 	public static AnimationBehavior PingPongWorldPosGameObject(GameObject obj, Vector3 from, Vector3 to, float speed)
 	{
 		Transform trans = obj.transform;
-		return _Play(obj, 1f / speed, true, delegate(float t) { trans.position = Vector3.Lerp(from, to, Mathf.PingPong(t, 1f)); });
+		return _Play(obj, 1f / speed, true, delegate(float t) { trans.position = Vector3.Lerp(from, to, _PingPong(t)); });
 	}
 
 	/// <summary>
@@ -63,7 +63,7 @@ public static class AnimationLib
 		Vector3 start = trans.localEulerAngles;
 		return _Play(obj, ROTATION_SWINGS / speed, false, delegate(float t)
 		{
-			trans.localEulerAngles = (t < 1f) ? Vector3.Lerp(from, to, Mathf.PingPong(t * ROTATION_SWINGS, 1f)) : start;
+			trans.localEulerAngles = (t < 1f) ? Vector3.Lerp(from, to, _PingPong(t * ROTATION_SWINGS)) : start;
 		});
 	}
 
@@ -87,7 +87,7 @@ public static class AnimationLib
 	/// </summary>
 	public static AnimationBehavior FlickerColorAlpha(SVGRenderer rend, float speed)
 	{
-		return _Play(rend, 1f / speed, true, delegate(float t) { Color c = rend.color; c.a = 1f - Mathf.PingPong(t, 1f); rend.color = c; });
+		return _Play(rend, 1f / speed, true, delegate(float t) { Color c = rend.color; c.a = 1f - _PingPong(t); rend.color = c; });
 	}
 
 	/// <summary>
@@ -103,7 +103,7 @@ public static class AnimationLib
 			Transform sparkle = root.GetChild(i);
 			Vector3 scale = sparkle.localScale;
 			float period = Mathf.Lerp(minPeriod, maxPeriod, (i + 1f) / root.childCount);
-			_Play(sparkle.gameObject, period, true, delegate(float t) { sparkle.localScale = scale * Mathf.PingPong(t * 2f, 1f); });
+			_Play(sparkle.gameObject, period, true, delegate(float t) { sparkle.localScale = scale * _PingPong(t * 2f); });
 		}
 	}
 
@@ -115,10 +115,18 @@ public static class AnimationLib
 		return _Play(text, duration, false, delegate(float t) { text.text = (from + (int)((to - from) * t)).ToString(); });
 	}
 
+	/// <summary>
+	/// 0 to 1 and back to 0 for every 2 of t.
+	/// </summary>
+	private static float _PingPong(float t)
+	{
+		return Mathf.Abs(t - 2f * Mathf.FloorToInt((t + 1f) * 0.5f));
+	}
+
 	private static AnimationBehavior _Play(UnityEngine.Object target, float duration, bool isLooping, System.Action<float> apply)
 	{
 		AnimationBehavior anim = new AnimationBehavior(target, duration, isLooping, apply);
-		SceneManager.Instance.CurrentScene.AnimationManager.Add(anim);
+		AnimationManager.Current.Add(anim);
 		return anim;
 	}
 }

@@ -60,8 +60,8 @@ public class TransitionAnimationManager : Manager
 	}
 
 	/// <summary>
-	/// Shows the loading overlay until CloseLoadingScreen; a second call while it is up changes
-	/// nothing. The overlay shows at once, so onStay (if callStay) is called right away.
+	/// Shows the loading overlay until CloseLoadingScreen; it is shown once however often this is
+	/// called. The overlay stands at once, so onStay (if callStay) is called right away.
 	/// </summary>
 	public static void CreateLoadingScreen(System.Action onStay = null, bool callStay = true)
 	{
@@ -107,7 +107,7 @@ public class TransitionAnimationManager : Manager
 	{
 		if (s_isFading)
 		{
-			s_alpha = Mathf.MoveTowards(s_alpha, s_targetAlpha, dt / FADE_TIME);
+			s_alpha = Mathf.Clamp(s_alpha + ((s_targetAlpha > s_alpha) ? dt : -dt) / FADE_TIME, 0f, 1f);
 			if (s_alpha == s_targetAlpha)
 				_FinishTransition();
 		}

@@ -1,0 +1,166 @@
+using System;
+using PRIRORA.Animation;
+using PRIRORA.Resource;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The scene framework's rules that the jobs rest on, run through the engine stand-in's player
+/// loop. The ticker plays Main and SceneManager: it updates the managers and the current scene.
+/// </summary>
+public class FrameworkTests
+{
+	private class Ticker : MonoBehaviour
+	{
+		public Manager Root = new Manager();
+		public Manager CurrentScene;
+
+		private void Update()
+		{
+			Root.Update(Time.deltaTime);
+			if (CurrentScene != null)
+				CurrentScene.Update(Time.deltaTime);
+		}
+	}
+
+	private static Ticker _NewWorld()
+	{
+		Player.Reset(System.IO.Path.GetTempPath());
+		Ticker ticker = new GameObject("ticker").AddComponent<Ticker>();
+		_CreateManager<TransitionAnimationManager>(ticker.Root);
+		Player.Frame(0f);
+		return ticker;
+	}
+
+	/// <summary>As UtilityLib.CreateManager does it.</summary>
+	private static T _CreateManager<T>(Manager parent) where T : Manager, new()
+	{
+		T manager = new T();
+		manager.Initialize();
+		manager.SetParent(parent);
+		return manager;
+	}
+
+	private static void _Run(float seconds)
+	{
+		for (float t = 0f; t < seconds; t += 0.1f)
+			Player.Frame(0.1f);
+	}
+
+	[Fact]
+	public void FadeToBlackCallsBackOnceWhenDone()
+	{
+		_NewWorld();
+		Assert.Equal(TransitionAnimationManager.TransitionTypes.NONE, TransitionAnimationManager.PreviousAnimation);
+
+		int calls = 0;
+		TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_IN, delegate { calls++; });
+		Player.Frame(0.1f);
+		Assert.Equal(0, calls);
+		Assert.False(TransitionAnimationManager.HasFinishedAnimation);
+
+		_Run(2f);
+		Assert.Equal(1, calls);
+		Assert.True(TransitionAnimationManager.HasFinishedAnimation);
+		Assert.Equal(TransitionAnimationManager.TransitionTypes.BLACK_FADE_IN, TransitionAnimationManager.PreviousAnimation);
+	}
+
+	/// <summary>
+	/// Shop, Inventory and Theme start the fade-out each frame while SceneManager waits for it.
+	/// </summary>
+	[Fact]
+	public void FadeOutStartedEveryFrameStillFinishes()
+	{
+		_NewWorld();
+		TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_IN);
+		_Run(2f);
+
+		bool finished = false;
+		for (int frame = 0; frame < 30 && !finished; ++frame)
+		{
+			TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_OUT);
+			finished = TransitionAnimationManager.HasFinishedAnimation;
+			Player.Frame(0.1f);
+		}
+		Assert.True(finished);
+	}
+
+	/// <summary>
+	/// The daily reward: the wobble is paused until OK, then must end for the reward to follow.
+	/// </summary>
+	[Fact]
+	public void RotationPingPongEndsOnceAfterResume()
+	{
+		Ticker ticker = _NewWorld();
+		ticker.CurrentScene = new Manager();
+		_CreateManager<AnimationManager>(ticker.CurrentScene);
+		GameObject tile = new GameObject("closed");
+
+		int ends = 0;
+		AnimationBehavior wobble = AnimationLib.PingPongRotationGameObject(tile, Vector3.forward * 2.5f, Vector3.forward * -2.5f, 20.0f);
+		wobble.onEnd = delegate { ends++; };
+		wobble.Pause();
+		_Run(3f);
+		Assert.Equal(0, ends);
+
+		wobble.Resume();
+		_Run(3f);
+		Assert.Equal(1, ends);
+		Assert.Equal(Vector3.zero, tile.transform.localEulerAngles);
+	}
+
+	[Fact]
+	public void CountAnimationEndsOnItsTarget()
+	{
+		Ticker ticker = _NewWorld();
+		ticker.CurrentScene = new Manager();
+		_CreateManager<AnimationManager>(ticker.CurrentScene);
+		TextMesh coins = new GameObject("text").AddComponent<TextMesh>();
+
+		AnimationLib.CountAnimation(coins, 1500, 1350);
+		_Run(0.5f);
+		int shown = int.Parse(coins.text);
+		Assert.InRange(shown, 1351, 1499);
+
+		_Run(1f);
+		Assert.Equal("1350", coins.text);
+	}
+
+	/// <summary>
+	/// GameScene's equip delay starts after Inventory exits; its onEnd reopens Inventory.
+	/// </summary>
+	[Fact]
+	public void AnimationStartedAfterAChildSceneExitsRunsOnTheParent()
+	{
+		Ticker ticker = _NewWorld();
+		Manager game = new Manager();
+		_CreateManager<AnimationManager>(game);
+		game.Pause();
+		Manager inventory = new Manager();
+		_CreateManager<AnimationManager>(inventory);
+		inventory.Dispose();
+		game.Unpause();
+		ticker.CurrentScene = game;
+
+		int ends = 0;
+		TextMesh coins = new GameObject("text").AddComponent<TextMesh>();
+		AnimationLib.LerpAlphaColorChange(coins, 0.99f, 1f, 0.5f).onEnd = () => ends++;
+		_Run(1f);
+		Assert.Equal(1, ends);
+	}
+
+	/// <summary>
+	/// Every screen looks up its root prefab and pressed-button art by ID; an ID without a path throws.
+	/// </summary>
+	[Fact]
+	public void MainAndTitlePacksHaveAPathForEveryId()
+	{
+		_NewWorld();
+		MainResourceManager main = new MainResourceManager();
+		for (PrefabID id = PrefabID.MAIN_START + 1; id < PrefabID.MAIN_END; ++id)
+			Assert.NotNull(main.GetResource(id));
+		for (SVGAssetID id = SVGAssetID.MAIN_START + 1; id < SVGAssetID.MAIN_END; ++id)
+			Assert.NotNull(main.GetResource(id));
+		Assert.NotNull(new TitleResourceManager().GetResource(PrefabID.TitleRoot));
+	}
+}

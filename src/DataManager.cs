@@ -552,8 +552,6 @@ public class DataManager : Manager
         else
             newIndices[1] = favIndices[1];
 
-        // SetFavPhotos ignores -1, so a cleared favorite is never actually written. The old slot
-        // index remains stored.
         SetFavPhotos(manIndex, newIndices[0], newIndices[1]);
 
         // Delete this photo's data
@@ -646,11 +644,11 @@ public class DataManager : Manager
         if (!_IsValidManIndex(manIndex))
             return;
 
-        // Save provided indices into fav photo index data
-        if (_IsValidSlotIndex(slotIndex1))
+        // Save provided indices into fav photo index data; -1 clears a favorite
+        if (slotIndex1 == -1 || _IsValidSlotIndex(slotIndex1))
             s_arrayData.favPhotoIndex[manIndex * 2] = slotIndex1;
 
-        if (_IsValidSlotIndex(slotIndex2))
+        if (slotIndex2 == -1 || _IsValidSlotIndex(slotIndex2))
             s_arrayData.favPhotoIndex[manIndex * 2 + 1] = slotIndex2;
     }
 

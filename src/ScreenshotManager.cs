@@ -129,9 +129,9 @@ public class ScreenshotManager : Manager
 
 		// init the capture rect
 		m_capTrans = (Transform)param[1];
+		m_capTrans.localScale = BASE_SIZE;
 		// UIElement wraps the frame so hit tests and edges use its current world bounds.
 		m_capRect = new UIElement(m_capTrans, null);
-		m_capTrans.localScale = BASE_SIZE;
 
 		// init the screen bounds
 		Vector3 min = UILib.ScreenToWorldPos(Vector2.zero);

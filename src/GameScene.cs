@@ -1845,15 +1845,7 @@ public class GameScene : Scene {
 
                 DataManager.Instance.SaveToDevice();
 
-                // Selection 4 falls back to 0 instead of clearing.
-                if(GameParam.s_equipItemIndex == 4)
-                {
-                    GameParam.s_equipItemIndex = 0;
-                }
-                else
-                {
-                    GameParam.s_equipItemIndex = -1;
-                }
+                GameParam.s_equipItemIndex = -1;
             }
         }
         else

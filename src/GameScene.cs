@@ -1010,7 +1010,7 @@ public class GameScene : Scene {
                 // The loop variable is copied so that each lambda captures its own area number. A
                 // C# for loop shares one variable across all closures.
                 int index = ii;
-                UIButton button = UILib.AddDefaultButton(m_areaTransforms[ii],
+                UIButton button = new UIButton(m_areaTransforms[ii],
                                             () =>
                                             {
                                                 this._OnAreaButtonPress(index);
@@ -1020,7 +1020,7 @@ public class GameScene : Scene {
             }
         }
 
-        UIButton coffeeButton1 = UILib.AddDefaultButton(m_areaCircleRenderers[12].transform,
+        UIButton coffeeButton1 = new UIButton(m_areaCircleRenderers[12].transform,
                                     () =>
                                     {
                                         this._OnAreaButtonPress(12);
@@ -1028,13 +1028,16 @@ public class GameScene : Scene {
         coffeeButton1.SetAnimation(UIButton.HoverAnimTypes.NONE);
         this.m_areaButtons.Add(coffeeButton1);
 
-        UIButton coffeeButton2 = UILib.AddDefaultButton(m_areaCircleRenderers[13].transform,
+        UIButton coffeeButton2 = new UIButton(m_areaCircleRenderers[13].transform,
                                     () =>
                                     {
                                         this._OnAreaButtonPress(13);
                                     });
         coffeeButton2.SetAnimation(UIButton.HoverAnimTypes.NONE);
         this.m_areaButtons.Add(coffeeButton2);
+
+        // The spots go into this scene's own UIManager, also when ThemeScene is on top.
+        this.m_areaButtons.ForEach(UIManager.AddButton);
 
         this._UpdateCharactersAndItems();
     }

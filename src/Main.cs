@@ -90,7 +90,7 @@ public class Main : MonoBehaviour
 				if(!ResourceLoader.HasFinishedLoading)
 					return;
 				
-				if (SoundManager.Instance != null) {
+				if (SoundManager.Instance != null && (bool)DataManager.Instance.Get(DataManager.DataID.BGM_On)) {
 					SoundManager.Instance.PlayBGM(SoundManager.BgmID.Main);
 				}
 				

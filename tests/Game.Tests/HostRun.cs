@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
@@ -17,7 +18,16 @@ public static class HostRun
 
 	public static string Run(string dataDir, params string[] commands)
 	{
+		return Run(dataDir, null, commands);
+	}
+
+	/// <summary>As Run, with these environment variables set for the host (e.g. http_proxy).</summary>
+	public static string Run(string dataDir, IDictionary<string, string> environment, params string[] commands)
+	{
 		ProcessStartInfo info = new ProcessStartInfo("dotnet");
+		if (environment != null)
+			foreach (KeyValuePair<string, string> variable in environment)
+				info.Environment[variable.Key] = variable.Value;
 		info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
 		info.ArgumentList.Add("--data");
 		info.ArgumentList.Add(dataDir);

@@ -701,6 +701,7 @@ public class DailyScene : Scene
             {
                 TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_IN, delegate
                 {
+                    GameParam.WillCloseMenu = true;
                     SceneManager.Instance.SetCurrentSceneChild<CGEventScene>(toShowCG[0].CharacterIndex, -1);
                 });
             }

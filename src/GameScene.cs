@@ -1806,6 +1806,7 @@ public class GameScene : Scene {
             {
                 if(GameManager.Instance.GetCafe.CurrentAreaArray[index].CharacterIndexInArea != -1)
                 {
+                    GameParam.WillCloseMenu = true;
                     this._OnChangeScreen<SenpaiScene>(GameManager.Instance.GetCafe.CurrentAreaArray[index].CharacterIndexInArea);
                 }
 

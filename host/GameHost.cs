@@ -189,7 +189,7 @@ public class GameHost
 
 	/// <summary>
 	/// Prints the current scene's class, each active text with its path, and each active button
-	/// of the current scene with its path, enabled or not.
+	/// of the current scene with its path, enabled or not, and its centre in screen pixels.
 	/// </summary>
 	private void PrintScreen()
 	{
@@ -208,7 +208,11 @@ public class GameHost
 		foreach (UIButton button in scene.UIManager.m_activeUIButtons)
 		{
 			if (button != null && button.transform != null && button.IsGameObjectActiveInHeirarchy)
-				m_out.WriteLine("button: " + PathOf(button.transform) + (button.IsEnabled ? "" : " (disabled)"));
+			{
+				Vector2 centre = UILib.WorldToScreenPos(button.Center);
+				m_out.WriteLine("button: " + PathOf(button.transform) + (button.IsEnabled ? "" : " (disabled)")
+					+ string.Format(CultureInfo.InvariantCulture, " at ({0:0.#}, {1:0.#})", centre.x, centre.y));
+			}
 		}
 	}
 }

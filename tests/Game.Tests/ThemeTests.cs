@@ -118,7 +118,7 @@ public class ThemeTests
 		string output = HostRun.Run(dir, s_buyTheme2.Then("tap photo root/1", "wait 2", "tap back button", "wait 3", "tap menu popup/UPPER_LEFT/back button", "wait 1", "screen", "tap coffee1", "wait 2", "screen", "quit"));
 		string[] screens = output.Split("> screen");
 
-		Assert.Contains("button: GameScene/GameRoot (Clone)/UPPER_LEFT/BGRoot/BG2 (Clone)/coffee1\n", screens[1]);
+		Assert.Contains("button: GameScene/GameRoot (Clone)/UPPER_LEFT/BGRoot/BG2 (Clone)/coffee1 at (", screens[1]);
 		Assert.DoesNotContain("BG1 (Clone)", screens[1]);
 		Assert.Contains("scene: EquipCoffeeScene", screens[2]);
 		Assert.Equal(1, PlayedGame.SecureInt(dir, PlayedGame.THEME));

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Xunit;
 
 /// <summary>
@@ -10,25 +9,17 @@ using Xunit;
 /// </summary>
 public class CafeTests
 {
-	private const string TUTORIAL =
-		"wait 6|tap ok button|wait 1|tap menu button|wait 1|tap shop button|wait 3|tap ok button|wait 1|" +
-		"swipe 900 400 300 400|wait 1|swipe 900 400 300 400|wait 1|tap photo root/2|wait 0.5|tap photo root/2|wait 1|" +
-		"tap buy button|wait 2|tap ok button|wait 1|tap back button|wait 3|tap inventory button|wait 3|tap ok button|wait 1|" +
-		"swipe 900 400 300 400|wait 1|tap photo root/1|wait 0.5|tap photo root/1|wait 3|tap ok button|wait 1|tap small1|wait 3|" +
-		"tap ok button|wait 1|swipe 300 400 900 400|wait 1|tap photo root/0|wait 0.5|tap photo root/0|wait 3|tap coffee1|wait 3|" +
-		"pause|resume|wait 6|screen";
-	private const string NAMES = "tap ok button|wait 2|tap input|type {0}|tap ok button|wait 1|tap input|type {1}|tap ok button|wait 1|screen|tap ok button|wait 2";
+	private static readonly string TUTORIAL = string.Join("|", PlayedGame.Tutorial) + "|screen";
 	/// <summary>A later start: past the daily reward, which offline offers only its exit (when no
 	/// reward is due, the host answers "no button" to both taps).</summary>
-	private const string START = "wait 6|tap ok button|wait 1|tap cancel button|wait 2";
+	private static readonly string START = string.Join("|", PlayedGame.ToCafe);
 	private const string SHOP = "tap menu button|wait 1|tap shop button|wait 3";
 	private const string INVENTORY = "tap menu button|wait 1|tap inventory button|wait 3";
 	private const string TO_CAFE = "tap back button|wait 2|tap menu popup/UPPER_LEFT/back button|wait 1";
 	private const string SALES = "tap sales button|wait 2|screen";
 
-	/// <summary>DataManager.Data's memory image ends the save file: 5 bools of 4 bytes, then
-	/// SecureInts (int key, then the value masked with it), two floats and an int.</summary>
-	private const int DATA_SIZE = 120, COINS = 20, GEMS = 28, COFFEE = 36, VOLUME = 52, YEAR = 72;
+	/// <summary>The size of DataManager.Data's memory image, which ends the save file.</summary>
+	private const int DATA_SIZE = 120;
 	/// <summary>The int arrays written just before Data, in order, each a count then its ints.</summary>
 	private static readonly string[] ARRAYS = { "coffeeCounts", "itemCounts", "areaItems", "areaChars", "visitCounts", "logItems", "logChars", "logPayment" };
 	private static readonly int[] SIZES = { 5, 51, 12, 12, 20, 50, 50, 50 };
@@ -50,23 +41,9 @@ public class CafeTests
 		return _Tap2(slot) + "|tap buy button|wait 1";
 	}
 
-	/// <summary>A new data folder past the tutorial and the names: Izumi sits at the Cute Tea Set
-	/// in spot 1, Basic Beans are in coffee spot 1, 1020 coins.</summary>
-	private static string _Cafe()
-	{
-		string dir = HostRun.NewDataFolder();
-		_Run(dir, TUTORIAL, string.Format(NAMES, "Mika", "Moon"));
-		return dir;
-	}
-
-	private static byte[] _File(string dir)
-	{
-		return File.ReadAllBytes(Path.Combine(dir, "com.solrario.noticemesenpai.SaveData.bin"));
-	}
-
 	private static int[] _Saved(string dir, string name)
 	{
-		byte[] file = _File(dir);
+		byte[] file = PlayedGame.Save(dir);
 		int at = file.Length - DATA_SIZE;
 		int i = ARRAYS.Length - 1;
 		for (; ARRAYS[i] != name; --i)
@@ -76,42 +53,9 @@ public class CafeTests
 		return values;
 	}
 
-	private static int _SavedSecure(string dir, int offset)
-	{
-		byte[] file = _File(dir);
-		int at = file.Length - DATA_SIZE + offset;
-		return BitConverter.ToInt32(file, at) ^ BitConverter.ToInt32(file, at + 4);
-	}
-
 	private static float _SavedVolume(string dir)
 	{
-		byte[] file = _File(dir);
-		return BitConverter.ToSingle(file, file.Length - DATA_SIZE + VOLUME);
-	}
-
-	private static void _SetSecure(string dir, int offset, int value)
-	{
-		byte[] file = _File(dir);
-		BitConverter.GetBytes(0).CopyTo(file, file.Length - DATA_SIZE + offset);
-		BitConverter.GetBytes(value).CopyTo(file, file.Length - DATA_SIZE + offset + 4);
-		File.WriteAllBytes(Path.Combine(dir, "com.solrario.noticemesenpai.SaveData.bin"), file);
-	}
-
-	private static DateTime _SavedTime(string dir)
-	{
-		int[] v = new int[6];
-		for (int i = 0; i < 6; ++i)
-			v[i] = _SavedSecure(dir, YEAR + 8 * i);
-		return new DateTime(v[0], v[1], v[2], v[3], v[4], v[5]);
-	}
-
-	/// <summary>Moves the time stamp of the last pause or quit, as time passing would.</summary>
-	private static void _MoveClock(string dir, TimeSpan by)
-	{
-		DateTime t = _SavedTime(dir) + by;
-		int[] v = { t.Year, t.Month, t.Day, t.Hour, t.Minute, t.Second };
-		for (int i = 0; i < 6; ++i)
-			_SetSecure(dir, YEAR + 8 * i, v[i]);
+		return BitConverter.Int32BitsToSingle(PlayedGame.Int(dir, PlayedGame.VOLUME));
 	}
 
 	[Fact]
@@ -124,14 +68,15 @@ public class CafeTests
 		Assert.Contains("LOWER_LEFT/coin/text = \"1020\"", screen);
 		Assert.Equal(6, _Saved(dir, "areaItems")[0]);
 		Assert.Equal(0, _Saved(dir, "areaChars")[0]);
-		Assert.Equal(0, _SavedSecure(dir, COFFEE));
+		Assert.Equal(0, PlayedGame.SecureInt(dir, PlayedGame.COFFEE));
 		Assert.Equal(500f, _SavedVolume(dir));
 	}
 
 	[Fact]
 	public void NamesAreCutTo12AndTheMenuShowsTheCafeName()
 	{
-		string output = _Run(HostRun.NewDataFolder(), TUTORIAL, string.Format(NAMES, "Alexandrianna", "Moonlight Garden"), "tap menu button|wait 1|screen");
+		string output = _Run(HostRun.NewDataFolder(), TUTORIAL, string.Join("|", PlayedGame.Names("Alexandrianna", "Moonlight Garden")),
+			"screen|tap ok button|wait 2|tap menu button|wait 1|screen");
 
 		Assert.Contains("\"Profile Summary\"", output);
 		Assert.Contains("\"\\n\\nCharacter Name:\\nAlexandriann\\n\\nCafe Name:\\nMoonlight Ga Cafe\"", output);
@@ -142,8 +87,8 @@ public class CafeTests
 	[Fact]
 	public void CustomersVisitWhileAwayPayIntoTheSalesListAndDrinkTheCoffee()
 	{
-		string dir = _Cafe();
-		_MoveClock(dir, TimeSpan.FromHours(-5));
+		string dir = PlayedGame.NewFolder();
+		PlayedGame.MoveTimeStamp(dir, TimeSpan.FromHours(-5));
 		string screen = HostRun.LastScreen(_Run(dir, START, SALES));
 
 		Assert.Contains("scene: SalesScene", screen);
@@ -156,13 +101,13 @@ public class CafeTests
 	[Fact]
 	public void CollectingSalesRaisesTheCountersAndEmptiesTheList()
 	{
-		string dir = _Cafe();
-		_MoveClock(dir, TimeSpan.FromHours(-5));
+		string dir = PlayedGame.NewFolder();
+		PlayedGame.MoveTimeStamp(dir, TimeSpan.FromHours(-5));
 		string output = _Run(dir, START, SALES, "tap MIDDLE_CENTER/buy button|wait 2|tap back button|wait 2|screen", SALES);
 
 		Assert.Contains("Scroll Root/panel/name", output);
 		Assert.DoesNotContain("Scroll Root/panel/name", HostRun.LastScreen(output));
-		Assert.True(_SavedSecure(dir, COINS) > 1020 || _SavedSecure(dir, GEMS) > 0);
+		Assert.True(PlayedGame.SecureInt(dir, PlayedGame.COINS) > 1020 || PlayedGame.SecureInt(dir, PlayedGame.GEMS) > 0);
 		Assert.Equal(-1, _Saved(dir, "logChars")[0]);
 	}
 
@@ -171,7 +116,7 @@ public class CafeTests
 	[Fact]
 	public void ShopBuysFurnitureRefusesWhatIsTooDearAndUseNowPlacesIt()
 	{
-		string dir = _Cafe();
+		string dir = PlayedGame.NewFolder();
 		string output = _Run(dir, START, SHOP, "tap right arrow|tap right arrow|tap right arrow|wait 1", _Buy(0),
 			"tap cancel button|wait 1", _Tap2(2), "screen|tap cancel button|wait 1|tap right arrow|tap right arrow|tap right arrow|wait 1",
 			_Buy(1), "tap use now button|wait 3|tap small2|wait 3");
@@ -179,7 +124,7 @@ public class CafeTests
 		string refused = HostRun.LastScreen(output);
 		Assert.Contains("\"You don't have enough to buy Small Bookshelf\"", refused);
 		Assert.Contains("Popup/buy button (disabled)", refused);
-		Assert.Equal(1020 - 420 - 160, _SavedSecure(dir, COINS));
+		Assert.Equal(1020 - 420 - 160, PlayedGame.SecureInt(dir, PlayedGame.COINS));
 		int[] items = _Saved(dir, "itemCounts");
 		Assert.Equal(new[] { 1, 0, 1 }, new[] { items[8], items[10], items[21] });
 		Assert.Equal(21, _Saved(dir, "areaItems")[1]);
@@ -188,7 +133,7 @@ public class CafeTests
 	[Fact]
 	public void BoughtBeansAreCountedInTheInventory()
 	{
-		string screen = HostRun.LastScreen(_Run(_Cafe(), START, SHOP, _Buy(0), "tap cancel button|wait 1|tap back button|wait 2|tap inventory button|wait 3|screen"));
+		string screen = HostRun.LastScreen(_Run(PlayedGame.NewFolder(), START, SHOP, _Buy(0), "tap cancel button|wait 1|tap back button|wait 2|tap inventory button|wait 3|screen"));
 
 		Assert.Contains("photo root/1/name = \"Premium Beans\"", screen);
 		Assert.Contains("photo root/1/count = \"x 1\"", screen);
@@ -199,7 +144,7 @@ public class CafeTests
 	[Fact]
 	public void RemovingAnItemSendsTheSeatedCustomerAwayPayingAndItCanBePlacedAgain()
 	{
-		string dir = _Cafe();
+		string dir = PlayedGame.NewFolder();
 		string output = _Run(dir, START, INVENTORY, "tap right arrow|wait 1", _Tap2(1), "screen|tap unequip button|wait 2",
 			"tap photo root/1|wait 1|tap small3|wait 3", TO_CAFE, SALES);
 
@@ -214,8 +159,8 @@ public class CafeTests
 	[Fact]
 	public void CoffeeIsRefilledAndNewBeansAreSetInTheCoffeeSpot()
 	{
-		string dir = _Cafe();
-		_MoveClock(dir, TimeSpan.FromMinutes(-20));
+		string dir = PlayedGame.NewFolder();
+		PlayedGame.MoveTimeStamp(dir, TimeSpan.FromMinutes(-20));
 		string refill = HostRun.LastScreen(_Run(dir, START, "tap coffee1|wait 2|screen|tap equip button|wait 2|pause"));
 		Assert.Contains("popup/label = \"Refill Basic Beans?\"", refill);
 		Assert.Equal(500f, _SavedVolume(dir));
@@ -223,7 +168,7 @@ public class CafeTests
 		string screen = HostRun.LastScreen(_Run(dir, START, SHOP, _Buy(0), "tap cancel button|wait 1|tap back button|wait 2|tap inventory button|wait 3",
 			_Tap2(1), "tap coffee1|wait 3", TO_CAFE, "tap coffee1|wait 2|screen"));
 		Assert.Contains("popup/label = \"Refill Premium Beans?\"", screen);
-		Assert.Equal(1, _SavedSecure(dir, COFFEE));
+		Assert.Equal(1, PlayedGame.SecureInt(dir, PlayedGame.COFFEE));
 		Assert.Equal(0, _Saved(dir, "coffeeCounts")[1]);
 	}
 
@@ -232,7 +177,7 @@ public class CafeTests
 	[Fact]
 	public void MenuShowsTheStarsTheCafeNameAndTheCounters()
 	{
-		string output = _Run(_Cafe(), START, "tap menu button|wait 1|tap info root/0|tap info root/1|screen");
+		string output = _Run(PlayedGame.NewFolder(), START, "tap menu button|wait 1|tap info root/0|tap info root/1|screen");
 
 		Assert.DoesNotContain("no button info root/0", output);
 		Assert.Contains("no button info root/1", output);
@@ -247,7 +192,7 @@ public class CafeTests
 	[Fact]
 	public void ProgressSavedOnPauseComesBackOnTheNextStart()
 	{
-		string dir = _Cafe();
+		string dir = PlayedGame.NewFolder();
 		_Run(dir, START, SHOP, _Buy(0), "tap use now button|wait 3|tap coffee1|wait 3|tap back button|wait 2|tap shop button|wait 3",
 			"tap right arrow|tap right arrow|tap right arrow|wait 1", _Buy(0), "tap use now button|wait 3|tap small2|wait 3|pause");
 
@@ -263,36 +208,36 @@ public class CafeTests
 	[Fact]
 	public void ClockTurnedBackShowsItsErrorAndNoCustomerMoves()
 	{
-		string dir = _Cafe();
-		_MoveClock(dir, TimeSpan.FromHours(5));
-		DateTime stamp = _SavedTime(dir);
+		string dir = PlayedGame.NewFolder();
+		PlayedGame.MoveTimeStamp(dir, TimeSpan.FromHours(5));
+		DateTime stamp = PlayedGame.TimeStamp(dir);
 		string screen = HostRun.LastScreen(_Run(dir, "wait 6|screen"));
 
 		Assert.Contains("\"Your clock has reversed since your last play session.", screen);
 		Assert.Equal(0, _Saved(dir, "areaChars")[0]);
 		Assert.Equal(500f, _SavedVolume(dir));
-		Assert.Equal(stamp, _SavedTime(dir));
+		Assert.Equal(stamp, PlayedGame.TimeStamp(dir));
 	}
 
 	/// <summary>A minute back is less than one step, so no customer moves.</summary>
 	[Fact]
 	public void BackKeyAsksToQuitCancelStaysAndOkEndsTheGameAfterSaving()
 	{
-		string dir = _Cafe();
-		_MoveClock(dir, TimeSpan.FromMinutes(-1));
-		DateTime before = _SavedTime(dir);
+		string dir = PlayedGame.NewFolder();
+		PlayedGame.MoveTimeStamp(dir, TimeSpan.FromMinutes(-1));
+		DateTime before = PlayedGame.TimeStamp(dir);
 		string output = _Run(dir, START, "back|wait 1|screen|tap cancel button|wait 1|screen|back|wait 1|tap ok button|wait 1|screen");
 
 		Assert.Contains("popup/title = \"Exit game?\"", output);
 		Assert.Contains("scene: GameScene", HostRun.LastScreen(output));
 		Assert.DoesNotContain("\n> ", output.Substring(output.LastIndexOf("> tap ok button")));
-		Assert.True(_SavedTime(dir) > before);
+		Assert.True(PlayedGame.TimeStamp(dir) > before);
 	}
 
 	[Fact]
 	public void PauseSchedulesTheReminderAndResumeCancelsIt()
 	{
-		string output = _Run(_Cafe(), START, "pause|resume|wait 2");
+		string output = _Run(PlayedGame.NewFolder(), START, "pause|resume|wait 2");
 
 		int pause = output.IndexOf("> pause"), resume = output.IndexOf("> resume");
 		int send = output.IndexOf("Notifications.sendNotification("), cancel = output.IndexOf("Notifications.cancelNotification()");
@@ -306,13 +251,12 @@ public class CafeTests
 	[Fact]
 	public void AfterMagicBeansOneTapOnAnItemDoesNotPlaceIt()
 	{
-		string dir = _Cafe();
-		_SetSecure(dir, GEMS, 45);
+		string dir = PlayedGame.NewFolder(45);
 		string output = _Run(dir, START, SHOP, _Buy(3), "tap cancel button|wait 1|tap right arrow|wait 1", _Buy(0),
 			"tap cancel button|wait 1|tap back button|wait 2|tap inventory button|wait 3|tap right arrow|wait 1", _Tap2(0),
 			"tap coffee1|wait 3|tap right arrow|wait 1|tap photo root/1|wait 2|screen");
 
 		Assert.Contains("scene: InventoryScene", HostRun.LastScreen(output));
-		Assert.Equal(4, _SavedSecure(dir, COFFEE));
+		Assert.Equal(4, PlayedGame.SecureInt(dir, PlayedGame.COFFEE));
 	}
 }

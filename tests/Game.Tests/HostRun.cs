@@ -9,11 +9,18 @@ using System.IO;
 /// </summary>
 public static class HostRun
 {
+	/// <summary>The data folders of this test run, deleted when the test process exits.</summary>
+	private static readonly string s_root = Directory.CreateTempSubdirectory("game-test-").FullName;
+
+	static HostRun()
+	{
+		// By its own process: the test runner ends this one a moment after the last test.
+		AppDomain.CurrentDomain.ProcessExit += delegate { Process.Start("rm", new[] { "-rf", s_root }); };
+	}
+
 	public static string NewDataFolder()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		return dir;
+		return Directory.CreateDirectory(Path.Combine(s_root, Guid.NewGuid().ToString("N"))).FullName;
 	}
 
 	public static string Run(string dataDir, params string[] commands)

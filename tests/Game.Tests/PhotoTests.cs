@@ -10,95 +10,20 @@ using Xunit;
 /// </summary>
 public class PhotoTests
 {
-	private const string SAVE_FILE = "com.solrario.noticemesenpai.SaveData.bin";
-
 	/// <summary>
 	/// Per character in the save file: photo sizes and item use counts (each with its length),
 	/// 20 photos of 16 384 bytes, 2 favourites, name index, state and interval.
 	/// </summary>
 	private const int CHARACTER_BYTES = 84 + 188 + 20 * 16384 + 20;
 
-	private const string TUTORIAL = @"wait 6
-tap ok button
-wait 1
-tap menu button
-wait 1
-tap shop button
-wait 3
-tap ok button
-wait 1
-swipe 900 400 300 400
-wait 1
-swipe 900 400 300 400
-wait 1
-tap photo root/2
-wait 0.5
-tap photo root/2
-wait 1
-tap buy button
-wait 2
-tap ok button
-wait 1
-tap back button
-wait 3
-tap inventory button
-wait 3
-tap ok button
-wait 1
-swipe 900 400 300 400
-wait 1
-tap photo root/1
-wait 0.5
-tap photo root/1
-wait 3
-tap ok button
-wait 1
-tap small1
-wait 3
-tap ok button
-wait 1
-swipe 300 400 900 400
-wait 1
-tap photo root/0
-wait 0.5
-tap photo root/0
-wait 3
-tap coffee1
-wait 3
-pause
-resume
-wait 6
-tap ok button
-wait 2
-tap ok button
-wait 1
-tap ok button
-wait 1
-tap ok button
-wait 2
-";
-
 	/// <summary>From a start past the tutorial (daily reward offline, then cancel) to the open menu.</summary>
-	private const string TO_MENU = "wait 6\ntap ok button\nwait 1\ntap cancel button\nwait 2\ntap menu button\nwait 1\n";
+	private static readonly string TO_MENU = string.Join("\n", PlayedGame.ToCafe) + "\ntap menu button\nwait 1\n";
 
 	/// <summary>In PictureSaveScene: frame the senpai in spot 0, capture, and keep the popup open.</summary>
 	private const string PORTRAIT = "tap profile button\nwait 1\ntap area root/0\nwait 1\ntap capRect\nwait 2\n";
 
 	/// <summary>The popup's Save button is named "cancel button".</summary>
 	private const string SAVE = "tap cancel button\nwait 2\n";
-
-	private static readonly Lazy<byte[]> s_afterTutorial = new Lazy<byte[]>(() => {
-		string dir = HostRun.NewDataFolder();
-		HostRun.Run(dir, TUTORIAL.Split('\n'));
-		return File.ReadAllBytes(Path.Combine(dir, SAVE_FILE));
-	});
-
-	private static string _NewCafe()
-	{
-		string dir = HostRun.NewDataFolder();
-		File.WriteAllBytes(Path.Combine(dir, SAVE_FILE), s_afterTutorial.Value);
-		return dir;
-	}
 
 	private static string _Run(string dir, string script)
 	{
@@ -109,7 +34,7 @@ wait 2
 
 	private static int[] _SaveInts(string dir, int offset, int count)
 	{
-		byte[] save = File.ReadAllBytes(Path.Combine(dir, SAVE_FILE));
+		byte[] save = PlayedGame.Save(dir);
 		return Enumerable.Range(0, count).Select(i => BitConverter.ToInt32(save, offset + 4 * i)).ToArray();
 	}
 
@@ -131,7 +56,7 @@ wait 2
 	[Fact]
 	public void PortraitIsStoredInTheSeatedSenpaisAlbumUntilItHoldsTwenty()
 	{
-		string dir = _NewCafe();
+		string dir = PlayedGame.NewFolder();
 
 		string output = _Run(dir, TO_MENU + "tap photo button\nwait 2\n" + string.Concat(Enumerable.Repeat(PORTRAIT + SAVE, 21))
 			+ "screen\ntap back button\nwait 2\n");
@@ -139,7 +64,7 @@ wait 2
 		Assert.Contains("scene: PictureSaveScene", HostRun.LastScreen(output));
 		Assert.All(_PhotoSizes(dir, 0), size => Assert.InRange(size, 1, 16383));
 		Assert.All(_PhotoSizes(dir, 1), size => Assert.Equal(0, size));
-		byte[] save = File.ReadAllBytes(Path.Combine(dir, SAVE_FILE));
+		byte[] save = PlayedGame.Save(dir);
 		Assert.Equal(new byte[] { 0xFF, 0xD8 }, save.Skip(84 + 188).Take(2));
 	}
 
@@ -152,7 +77,7 @@ wait 2
 		string file = null;
 		try
 		{
-			_Run(_NewCafe(), TO_MENU + "tap photo button\nwait 2\ntap cafe button\nwait 2\n" + SAVE);
+			_Run(PlayedGame.NewFolder(), TO_MENU + "tap photo button\nwait 2\ntap cafe button\nwait 2\n" + SAVE);
 
 			file = Directory.GetFiles(dirs[2]).Except(before).Single();
 			byte[] png = File.ReadAllBytes(file);
@@ -171,7 +96,7 @@ wait 2
 	[Fact]
 	public void AlbumPagesFavouritesAndDeletesAndKeepsThemAfterANewStart()
 	{
-		string dir = _NewCafe();
+		string dir = PlayedGame.NewFolder();
 		string output = _Run(dir, TO_MENU + "tap photo button\nwait 2\n" + PORTRAIT + SAVE + PORTRAIT + SAVE + PORTRAIT + SAVE
 			+ "tap back button\nwait 2\ntap senpai button\nwait 2\ntap album button\nwait 2\ntap right arrow\nwait 0.5\nscreen\ntap left arrow\nwait 0.5\n"
 			// favourite 0 and 1; a third is refused; then 0 is un-favourited
@@ -191,7 +116,7 @@ wait 2
 	[Fact]
 	public void TwitterSharesFromPhotoAlbumAndProgressAfterOnePinSignIn()
 	{
-		string dir = _NewCafe();
+		string dir = PlayedGame.NewFolder();
 		string output = _Run(dir, TO_MENU + "tap photo button\nwait 2\n" + PORTRAIT
 			+ "tap twitter button\nwait 1\ntap input\ntype\ntap ok button\nwait 2\nscreen\ntap ok button\nwait 1\n"
 			+ "tap twitter button\nwait 1\ntap input\ntype 1234567\ntap ok button\nwait 2\nscreen\ntap ok button\nwait 1\n" + SAVE
@@ -213,7 +138,7 @@ wait 2
 	[Fact]
 	public void FacebookSharesFromPhotoAlbumAndProgressAfterSignIn()
 	{
-		string output = _Run(_NewCafe(), TO_MENU + "tap photo button\nwait 2\n" + PORTRAIT
+		string output = _Run(PlayedGame.NewFolder(), TO_MENU + "tap photo button\nwait 2\n" + PORTRAIT
 			+ "tap fb button\nwait 1\ntap MIDDLE_CENTER/fb button\nwait 2\nscreen\ntap ok button\nwait 1\n" + SAVE
 			+ "tap back button\nwait 2\ntap senpai button\nwait 2\ntap album button\nwait 2\ntap photo root/0\ntap fb button\nwait 2\nscreen\ntap ok button\nwait 1\n"
 			+ "tap back button\nwait 2\ntap back button\nwait 2\ntap progress button\nwait 2\ntap fb button\nwait 2\nscreen\n");
@@ -226,7 +151,7 @@ wait 2
 	[Fact]
 	public void OptionsFacebookButtonLogsInAndOutAndItsTextFollows()
 	{
-		string output = _Run(_NewCafe(), TO_MENU + "tap options button\nwait 2\ntap fb button\nwait 2\nscreen\ntap ok button\nwait 1\ntap fb button\nwait 2\nscreen\n");
+		string output = _Run(PlayedGame.NewFolder(), TO_MENU + "tap options button\nwait 2\ntap fb button\nwait 2\nscreen\ntap ok button\nwait 1\ntap fb button\nwait 2\nscreen\n");
 		string loggedIn = output.Substring(0, output.LastIndexOf("> screen", StringComparison.Ordinal));
 
 		Assert.Contains("popup/text = \"Login success!\"", loggedIn);

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -11,53 +10,21 @@ using Xunit;
 /// </summary>
 public class ProgressTests
 {
-	private const string SAVE_FILE = "com.solrario.noticemesenpai.SaveData.bin";
-
 	/// <summary>
-	/// The first run: tutorial, the player "Mika" of "Moon Cafe". Character 0 is then seated on
-	/// the tea set in spot small1.
+	/// Where the 20 visit counts begin, counted back from the end of the save: after them come
+	/// the three 50-entry sales logs, each led by its length, and the 120-byte memory image of
+	/// DataManager.Data.
 	/// </summary>
-	private static readonly string[] TUTORIAL = ("wait 6|tap ok button|wait 1|tap menu button|wait 1|tap shop button|wait 3|" +
-		"tap ok button|wait 1|swipe 900 400 300 400|wait 1|swipe 900 400 300 400|wait 1|tap photo root/2|wait 0.5|" +
-		"tap photo root/2|wait 1|tap buy button|wait 2|tap ok button|wait 1|tap back button|wait 3|tap inventory button|" +
-		"wait 3|tap ok button|wait 1|swipe 900 400 300 400|wait 1|tap photo root/1|wait 0.5|tap photo root/1|wait 3|" +
-		"tap ok button|wait 1|tap small1|wait 3|tap ok button|wait 1|swipe 300 400 900 400|wait 1|tap photo root/0|" +
-		"wait 0.5|tap photo root/0|wait 3|tap coffee1|wait 3|pause|resume|wait 6|tap ok button|wait 2|tap input|" +
-		"type Mika|tap ok button|wait 1|tap input|type Moon|tap ok button|wait 1|tap ok button|wait 2").Split('|');
-
-	/// <summary>The first start after the tutorial opens on the daily reward, offline.</summary>
-	private static readonly string[] TO_CAFE = { "wait 6", "tap ok button", "wait 2", "tap cancel button", "wait 2" };
+	private const int VISITS = 120 + 3 * 204 + 80;
 
 	private const string BADGE = "GameRoot (Clone)/LOWER_RIGHT/notes button/0";
 
-	private static string _AfterTutorial(params string[] more)
-	{
-		string dir = HostRun.NewDataFolder();
-		HostRun.Run(dir, TUTORIAL.Concat(more).ToArray());
-		return dir;
-	}
-
-	/// <summary>
-	/// Sets visit counts and moves the time stamp back. The file ends with the 120-byte memory image
-	/// of DataManager.Data (its last 48 bytes the time stamp, six SecureInts of key and masked
-	/// value), after the three 50-entry sales logs and the 20 visit counts, each array led by its
-	/// length.
-	/// </summary>
+	/// <summary>Sets visit counts and moves the time stamp back.</summary>
 	private static void _EditSave(string dir, int minutesBack, params (int character, int visits)[] visits)
 	{
-		string path = Path.Combine(dir, SAVE_FILE);
-		byte[] data = File.ReadAllBytes(path);
-		DateTime t = DateTime.Now.AddMinutes(-minutesBack);
-		int[] stamp = { t.Year, t.Month, t.Day, t.Hour, t.Minute, t.Second };
-		for (int i = 0; i < 6; ++i)
-		{
-			BitConverter.GetBytes(0).CopyTo(data, data.Length - 48 + 8 * i);
-			BitConverter.GetBytes(stamp[i]).CopyTo(data, data.Length - 48 + 8 * i + 4);
-		}
-		int visitStart = data.Length - 120 - 3 * 204 - 80;
+		PlayedGame.MoveTimeStamp(dir, TimeSpan.FromMinutes(-minutesBack));
 		foreach ((int character, int count) in visits)
-			BitConverter.GetBytes(count).CopyTo(data, visitStart + 4 * character);
-		File.WriteAllBytes(path, data);
+			PlayedGame.SetInt(dir, VISITS - 4 * character, count);
 	}
 
 	/// <summary>For each probe tap of the path, in order: whether the object was active.</summary>
@@ -69,11 +36,11 @@ public class ProgressTests
 	[Fact]
 	public void ProgressScreenCountsTheVisitsAndRenamesTheCafe()
 	{
-		string dir = _AfterTutorial();
+		string dir = PlayedGame.NewFolder();
 		_EditSave(dir, 240, (5, 1200), (15, 2300), (19, 1725));
 
 		// Four hours later the tutorial's customer (character 0) has left, which counts his visit.
-		string[] screens = HostRun.Run(dir, TO_CAFE.Concat(new[] { "tap menu button", "wait 1", "tap progress button",
+		string[] screens = HostRun.Run(dir, PlayedGame.ToCafe.Concat(new[] { "tap menu button", "wait 1", "tap progress button",
 			"wait 2", "screen", "tap star root/1", "tap star root/2", "tap change button", "wait 1", "tap input",
 			"type Hana", "tap ok button", "wait 1", "tap input", "type Star", "tap ok button", "wait 1",
 			"tap ok button", "wait 2", "screen", "tap back button", "wait 2" }).ToArray()).Split("> screen");
@@ -93,9 +60,9 @@ public class ProgressTests
 	[Fact]
 	public void ProfileOpensFromASeatedSenpaiTheMenuAndProgressAndKeepsTheChosenName()
 	{
-		string dir = _AfterTutorial();
+		string dir = PlayedGame.NewFolder();
 
-		string[] screens = HostRun.Run(dir, TO_CAFE.Concat(new[] { "tap small1", "wait 2", "screen", "tap right arrow",
+		string[] screens = HostRun.Run(dir, PlayedGame.ToCafe.Concat(new[] { "tap small1", "wait 2", "screen", "tap right arrow",
 			"tap name button", "wait 0.5", "screen", "tap album button", "wait 2", "screen", "tap back button", "wait 2",
 			"screen", "tap back button", "wait 2", "screen", "tap menu button", "wait 1", "tap progress button", "wait 2",
 			"tap senpai/info button", "wait 2", "tap back button", "wait 2", "screen" }).ToArray()).Split("> screen");
@@ -119,10 +86,10 @@ public class ProgressTests
 	[Fact]
 	public void NoteUnlockedByAVisitShowsAndItsBadgeGoesOffOnceRead()
 	{
-		string dir = _AfterTutorial();
+		string dir = PlayedGame.NewFolder();
 		_EditSave(dir, 240, (0, 599));
 
-		string output = HostRun.Run(dir, TO_CAFE.Concat(new[] { "tap " + BADGE, "tap notes button", "wait 2", "screen",
+		string output = HostRun.Run(dir, PlayedGame.ToCafe.Concat(new[] { "tap " + BADGE, "tap notes button", "wait 2", "screen",
 			"tap right arrow", "wait 0.5", "screen", "tap back button", "wait 2", "tap " + BADGE }).ToArray());
 		string[] screens = output.Split("> screen");
 
@@ -135,10 +102,10 @@ public class ProgressTests
 	[Fact]
 	public void GalleryShowsTheUnlockedIllustrationsOnly()
 	{
-		string dir = _AfterTutorial();
+		string dir = PlayedGame.NewFolder();
 		_EditSave(dir, 0, (0, 1200), (15, 1725));
 
-		string output = HostRun.Run(dir, TO_CAFE.Concat(new[] { "tap menu button", "wait 1", "tap progress button",
+		string output = HostRun.Run(dir, PlayedGame.ToCafe.Concat(new[] { "tap menu button", "wait 1", "tap progress button",
 			"wait 2", "tap cg/info button", "wait 2", "tap MIDDLE_CENTER/lock", "tap right arrow", "tap MIDDLE_CENTER/lock" })
 			.Concat(Enumerable.Repeat("tap right arrow", 14))
 			.Concat(new[] { "tap MIDDLE_CENTER/lock", "tap right arrow", "tap MIDDLE_CENTER/lock", "screen" }).ToArray());
@@ -153,13 +120,14 @@ public class ProgressTests
 	public void StoryEventPlaysOnceForEachSenpaiReachingTheLevelWithTheNamesFilledIn()
 	{
 		// A second seat, the white tea set in small2, so that two senpai can visit while away.
-		string dir = _AfterTutorial("tap menu button", "wait 1", "tap shop button", "wait 3", "swipe 900 400 300 400",
+		string dir = HostRun.NewDataFolder();
+		HostRun.Run(dir, PlayedGame.FirstRun.Then("tap menu button", "wait 1", "tap shop button", "wait 3", "swipe 900 400 300 400",
 			"wait 1", "swipe 900 400 300 400", "wait 1", "swipe 900 400 300 400", "wait 1", "tap photo root/0",
 			"wait 0.5", "tap photo root/0", "wait 1", "tap buy button", "wait 2", "tap use now button", "wait 2",
-			"tap small2", "wait 3");
+			"tap small2", "wait 3"));
 		_EditSave(dir, 240, (0, 1199), (5, 1199), (8, 1199));
 
-		string[] screens = HostRun.Run(dir, TO_CAFE.Concat(Enumerable.Repeat("tap next button", 5))
+		string[] screens = HostRun.Run(dir, PlayedGame.ToCafe.Concat(Enumerable.Repeat("tap next button", 5))
 			.Concat(new[] { "wait 0.5", "screen" }).Concat(Enumerable.Repeat("tap next button", 9))
 			.Concat(new[] { "wait 2", "tap next button", "wait 0.5", "screen", "back", "wait 2", "screen" }).ToArray())
 			.Split("> screen");

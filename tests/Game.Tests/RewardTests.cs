@@ -55,10 +55,7 @@ public class RewardTests
 		Assert.Contains("MIDDLE_CENTER/2/text = \"Premium Beans x3\"", screens[3]);
 
 		int coins = PlayedGame.SecureInt(dir, PlayedGame.COINS);
-		DateTime yesterday = DateTime.Now.AddHours(-25);
-		int[] stamp = { yesterday.Year, yesterday.Month, yesterday.Day, yesterday.Hour, yesterday.Minute, yesterday.Second };
-		for (int i = 0; i < stamp.Length; ++i)
-			PlayedGame.SetSecureInt(dir, PlayedGame.TIME_STAMP - 8 * i, stamp[i]);
+		PlayedGame.MoveTimeStamp(dir, TimeSpan.FromHours(-25));
 		using (TcpListener internet = _Internet())
 			output = HostRun.Run(dir, _Proxy(internet), "wait 6", "tap ok button", "wait 6", "screen", "tap 2/ok button", "wait 2", "quit");
 		Assert.Contains("MIDDLE_CENTER/2/count = \"150\"", HostRun.LastScreen(output));

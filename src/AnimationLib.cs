@@ -126,7 +126,7 @@ public static class AnimationLib
 	private static AnimationBehavior _Play(UnityEngine.Object target, float duration, bool isLooping, System.Action<float> apply)
 	{
 		AnimationBehavior anim = new AnimationBehavior(target, duration, isLooping, apply);
-		AnimationManager.Current.Add(anim);
+		SceneManager.Instance.CurrentScene.AnimationManager.Add(anim);
 		return anim;
 	}
 }

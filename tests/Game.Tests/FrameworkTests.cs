@@ -6,21 +6,24 @@ using Xunit;
 
 /// <summary>
 /// The scene framework's rules that the jobs rest on, run through the engine stand-in's player
-/// loop. The ticker plays Main and SceneManager: it updates the managers and the current scene.
+/// loop. The ticker plays Main: it updates the managers, SceneManager among them.
 /// </summary>
 public class FrameworkTests
 {
 	private class Ticker : MonoBehaviour
 	{
 		public Manager Root = new Manager();
-		public Manager CurrentScene;
 
 		private void Update()
 		{
 			Root.Update(Time.deltaTime);
-			if (CurrentScene != null)
-				CurrentScene.Update(Time.deltaTime);
 		}
+	}
+
+	/// <summary>A screen that is ready at once.</summary>
+	private class TestScene : Scene
+	{
+		protected override bool _HasInitializeScene() { return true; }
 	}
 
 	private static Ticker _NewWorld()
@@ -30,6 +33,18 @@ public class FrameworkTests
 		_CreateManager<TransitionAnimationManager>(ticker.Root);
 		Player.Frame(0f);
 		return ticker;
+	}
+
+	/// <summary>A world whose current scene is a TestScene, as SceneManager pushes it.</summary>
+	private static void _NewWorldWithScene()
+	{
+		Ticker ticker = _NewWorld();
+		GameObject uiCamera = new GameObject("UICamera");
+		uiCamera.AddComponent<Camera>();
+		uiCamera.AddComponent<PRIRORA.UI.UICamera>();
+		_CreateManager<SceneManager>(ticker.Root);
+		SceneManager.Instance.SetCurrentSceneChild<TestScene>();
+		Player.Frame(0.1f);
 	}
 
 	/// <summary>As UtilityLib.CreateManager does it.</summary>
@@ -91,9 +106,7 @@ public class FrameworkTests
 	[Fact]
 	public void RotationPingPongEndsOnceAfterResume()
 	{
-		Ticker ticker = _NewWorld();
-		ticker.CurrentScene = new Manager();
-		_CreateManager<AnimationManager>(ticker.CurrentScene);
+		_NewWorldWithScene();
 		GameObject tile = new GameObject("closed");
 
 		int ends = 0;
@@ -112,9 +125,7 @@ public class FrameworkTests
 	[Fact]
 	public void CountAnimationEndsOnItsTarget()
 	{
-		Ticker ticker = _NewWorld();
-		ticker.CurrentScene = new Manager();
-		_CreateManager<AnimationManager>(ticker.CurrentScene);
+		_NewWorldWithScene();
 		TextMesh coins = new GameObject("text").AddComponent<TextMesh>();
 
 		AnimationLib.CountAnimation(coins, 1500, 1350);
@@ -132,15 +143,10 @@ public class FrameworkTests
 	[Fact]
 	public void AnimationStartedAfterAChildSceneExitsRunsOnTheParent()
 	{
-		Ticker ticker = _NewWorld();
-		Manager game = new Manager();
-		_CreateManager<AnimationManager>(game);
-		game.Pause();
-		Manager inventory = new Manager();
-		_CreateManager<AnimationManager>(inventory);
-		inventory.Dispose();
-		game.Unpause();
-		ticker.CurrentScene = game;
+		_NewWorldWithScene();
+		SceneManager.Instance.SetCurrentSceneChild<TestScene>();
+		Player.Frame(0.1f);
+		SceneManager.Instance.ExitCurrentScene();
 
 		int ends = 0;
 		TextMesh coins = new GameObject("text").AddComponent<TextMesh>();

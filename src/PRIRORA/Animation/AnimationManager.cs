@@ -8,26 +8,12 @@ namespace PRIRORA.Animation
 	/// </summary>
 	public class AnimationManager : Manager
 	{
-		private static AnimationManager s_current = null;
-
 		private List<AnimationBehavior> m_animations = new List<AnimationBehavior>();
 		private bool m_isPaused;
-
-		/// <summary>
-		/// The manager of the current scene. SceneManager initialises a scene when it becomes the
-		/// current one and unpauses the parent when a child exits, so this is the manager last
-		/// initialised or unpaused, until it is disposed.
-		/// </summary>
-		public static AnimationManager Current { get { return s_current; } }
 
 		public void Add(AnimationBehavior anim)
 		{
 			m_animations.Add(anim);
-		}
-
-		protected override void _Initialize(params object[] param)
-		{
-			s_current = this;
 		}
 
 		protected override bool _HasInitialized()
@@ -57,7 +43,6 @@ namespace PRIRORA.Animation
 		protected override void _Unpause()
 		{
 			m_isPaused = false;
-			s_current = this;
 		}
 
 		/// <summary>
@@ -67,9 +52,6 @@ namespace PRIRORA.Animation
 		protected override void _Dispose()
 		{
 			m_animations.Clear();
-
-			if (s_current == this)
-				s_current = null;
 		}
 	}
 }

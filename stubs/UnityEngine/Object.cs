@@ -370,12 +370,10 @@ namespace UnityEngine
 
 		internal Component _GetComponent(Type type)
 		{
-			foreach (Component comp in m_components)
-			{
-				if (type.IsInstanceOfType(comp))
-					return comp;
-			}
-			return m_isPlaceholder ? _AddComponent(_ConcreteType(type)) : null;
+			Component comp = _FindComponent(type);
+			if ((object)comp == null && m_isPlaceholder)
+				comp = _AddComponent(_ConcreteType(type));
+			return comp;
 		}
 
 		internal Component _GetComponentInChildren(Type type)
@@ -412,14 +410,19 @@ namespace UnityEngine
 			return type;
 		}
 
-		private bool _HasComponent(Type type)
+		private Component _FindComponent(Type type)
 		{
 			foreach (Component comp in m_components)
 			{
 				if (type.IsInstanceOfType(comp))
-					return true;
+					return comp;
 			}
-			return false;
+			return null;
+		}
+
+		private bool _HasComponent(Type type)
+		{
+			return (object)_FindComponent(type) != null;
 		}
 
 		/// <summary>

@@ -2,24 +2,22 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Text;
 using UnityEngine;
 using PRIRORA.UI;
 
 /// <summary>
 /// Does what the Unity player and the game's start-up scene did: builds the main camera, the UI
 /// camera and the object holding Main, runs frames at 30 per second of game time, and turns the
-/// commands of design.md ("The start") into touches, keys and application messages.
+/// commands that the README lists into touches, keys and application messages.
 /// </summary>
 public class GameHost
 {
-	public const float FRAME_TIME = 1f / 30f;
+	private const float FRAME_TIME = 1f / 30f;
 	private const int SWIPE_FRAMES = 8;
 
 	private readonly TextWriter m_out;
 	private bool m_isPaused;
-
-	public bool HasEnded { get; private set; }
+	private bool m_hasEnded;
 
 	public GameHost(string dataDir, int screenWidth, int screenHeight, TextWriter output)
 	{
@@ -35,58 +33,62 @@ public class GameHost
 		new GameObject("Main").AddComponent<Main>();
 	}
 
-	/// <summary>Runs one command line; returns false once the game has ended.</summary>
+	/// <summary>
+	/// Runs one command line; returns false once the game has ended.
+	/// </summary>
 	public bool Execute(string line)
 	{
 		line = line.Trim();
-		if (line.Length == 0 || line.StartsWith("#") || HasEnded)
-			return !HasEnded;
+		if (line.Length == 0 || line.StartsWith("#") || m_hasEnded)
+			return !m_hasEnded;
 		m_out.WriteLine("> " + line);
 		int space = line.IndexOf(' ');
 		string command = space < 0 ? line : line.Substring(0, space);
 		string argument = space < 0 ? "" : line.Substring(space + 1).Trim();
 		switch (command)
 		{
-		case "wait": Run(float.Parse(argument, CultureInfo.InvariantCulture)); break;
-		case "tap": Tap(argument); break;
-		case "swipe": Swipe(argument); break;
-		case "back": Player.PressBack(); Frames(1); break;
+		case "wait": _Run(float.Parse(argument, CultureInfo.InvariantCulture)); break;
+		case "tap": _Tap(argument); break;
+		case "swipe": _Swipe(argument); break;
+		case "back": Player.PressBack(); _Frames(1); break;
 		case "type":
 			if (!Player.Type(argument))
 				m_out.WriteLine("no keyboard is open");
-			Frames(1);
+			_Frames(1);
 			break;
 		case "pause": Player.Pause(true); m_isPaused = true; break;
-		case "resume": m_isPaused = false; Player.Pause(false); Frames(1); break;
+		case "resume": m_isPaused = false; Player.Pause(false); _Frames(1); break;
 		case "quit": Quit(); break;
-		case "screen": PrintScreen(); break;
+		case "screen": _PrintScreen(); break;
 		default: m_out.WriteLine("unknown command: " + command); break;
 		}
 		m_out.Flush();
-		return !HasEnded;
+		return !m_hasEnded;
 	}
 
 	public void Quit()
 	{
-		if (HasEnded)
+		if (m_hasEnded)
 			return;
 		Player.Quit();
-		HasEnded = true;
+		m_hasEnded = true;
 	}
 
-	/// <summary>Runs frames for the given seconds of game time; a paused app runs none.</summary>
-	public void Run(float seconds)
+	/// <summary>
+	/// Runs frames for the given seconds of game time; a paused app runs none.
+	/// </summary>
+	private void _Run(float seconds)
 	{
-		Frames(Mathf.RoundToInt(seconds / FRAME_TIME));
+		_Frames(Mathf.RoundToInt(seconds / FRAME_TIME));
 	}
 
-	private void Frames(int count)
+	private void _Frames(int count)
 	{
-		for (int i = 0; i < count && !m_isPaused && !HasEnded; ++i)
+		for (int i = 0; i < count && !m_isPaused && !m_hasEnded; ++i)
 		{
 			Player.Frame(FRAME_TIME);
 			if (Player.HasQuit)
-				HasEnded = true;
+				m_hasEnded = true;
 		}
 	}
 
@@ -97,10 +99,10 @@ public class GameHost
 		touch.phase = phase;
 		touch.position = position;
 		Player.SetTouches(touch);
-		Frames(1);
+		_Frames(1);
 	}
 
-	private void Tap(string path)
+	private void _Tap(string path)
 	{
 		Vector2? point = _FindTapPoint(path);
 		if (point == null)
@@ -111,10 +113,10 @@ public class GameHost
 		_SendTouch(TouchPhase.Began, point.Value);
 		_SendTouch(TouchPhase.Ended, point.Value);
 		Player.SetTouches();
-		Frames(1);
+		_Frames(1);
 	}
 
-	private void Swipe(string argument)
+	private void _Swipe(string argument)
 	{
 		string[] parts = argument.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		float[] v = new float[4];
@@ -126,7 +128,7 @@ public class GameHost
 			_SendTouch(TouchPhase.Moved, from + (to + from * -1f) * ((float)i / SWIPE_FRAMES));
 		_SendTouch(TouchPhase.Ended, to);
 		Player.SetTouches();
-		Frames(1);
+		_Frames(1);
 	}
 
 	/// <summary>
@@ -141,7 +143,7 @@ public class GameHost
 			UIButton found = null;
 			foreach (UIButton button in scene.UIManager.m_activeUIButtons)
 			{
-				if (button == null || button.transform == null || !_EndsWith(PathOf(button.transform), path))
+				if (button == null || button.transform == null || !_EndsWith(_PathOf(button.transform), path))
 					continue;
 				if (found == null || (!found.IsGameObjectActiveInHeirarchy && button.IsGameObjectActiveInHeirarchy))
 					found = button;
@@ -151,7 +153,7 @@ public class GameHost
 		}
 		foreach (Transform t in _ActiveTransforms())
 		{
-			if (_EndsWith(PathOf(t), path))
+			if (_EndsWith(_PathOf(t), path))
 				return UILib.WorldToScreenPos(t.position);
 		}
 		return null;
@@ -162,7 +164,7 @@ public class GameHost
 		return full == path || full.EndsWith("/" + path, StringComparison.Ordinal);
 	}
 
-	public static string PathOf(Transform t)
+	private static string _PathOf(Transform t)
 	{
 		string path = t.name;
 		for (Transform p = t.parent; p != null; p = p.parent)
@@ -191,7 +193,7 @@ public class GameHost
 	/// Prints the current scene's class, each active text with its path, and each active button
 	/// of the current scene with its path, enabled or not, and its centre in screen pixels.
 	/// </summary>
-	private void PrintScreen()
+	private void _PrintScreen()
 	{
 		Scene scene = SceneManager.Instance != null ? SceneManager.Instance.CurrentScene : null;
 		m_out.WriteLine("scene: " + (scene == null ? "none" : scene.GetType().Name));
@@ -200,7 +202,7 @@ public class GameHost
 			foreach (TextMesh text in root.GetComponentsInChildren<TextMesh>())
 			{
 				if (text.gameObject.activeInHierarchy && !string.IsNullOrEmpty(text.text))
-					m_out.WriteLine("text: " + PathOf(text.transform) + " = \"" + text.text.Replace("\n", "\\n") + "\"");
+					m_out.WriteLine("text: " + _PathOf(text.transform) + " = \"" + text.text.Replace("\n", "\\n") + "\"");
 			}
 		}
 		if (scene == null || scene.UIManager == null || scene.UIManager.m_activeUIButtons == null)
@@ -210,7 +212,7 @@ public class GameHost
 			if (button != null && button.transform != null && button.IsGameObjectActiveInHeirarchy)
 			{
 				Vector2 centre = UILib.WorldToScreenPos(button.Center);
-				m_out.WriteLine("button: " + PathOf(button.transform) + (button.IsEnabled ? "" : " (disabled)")
+				m_out.WriteLine("button: " + _PathOf(button.transform) + (button.IsEnabled ? "" : " (disabled)")
 					+ string.Format(CultureInfo.InvariantCulture, " at ({0:0.#}, {1:0.#})", centre.x, centre.y));
 			}
 		}

@@ -175,6 +175,7 @@ public class AdPopUpScene : Scene
 				m_winPart = frame.FindChild("winPart");
 				if(m_winPart != null)
 				{
+					m_winPart.gameObject.SetActive(false);
 					Transform okBut = m_winPart.FindChild("okButton");
 					if(okBut != null)
 					{

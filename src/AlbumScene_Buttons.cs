@@ -5,7 +5,6 @@ using UnityEngine;
 
 using Facebook.MiniJSON;
 
-using SVGImporter.Document;
 using PRIRORA.UI;
 
 public partial class AlbumScene : Scene

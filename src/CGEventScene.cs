@@ -7,11 +7,10 @@ using PRIRORA.UI;
 /// Then it goes on with the next character of GameParam.s_newCGList whose event is still new.
 /// Parameter 0 is the character index. Parameter 1 is the story index, the same as the
 /// illustration's offset from SpriteID.Nerd_Senpai_CG; -1, which every caller passes, takes the
-/// one the character's interest level has unlocked.
+/// one the character's interest level has unlocked. The back button and key skip the story.
 /// </summary>
-public class CGEventScene : Scene
+public class CGEventScene : PagedScene
 {
-    private GameObject m_rootObj;
     private string m_playerName;
     private string m_charName;
     private string[] m_lines;
@@ -21,18 +20,15 @@ public class CGEventScene : Scene
     private GameObject m_textBoxObj;
     private UIText m_storyText;
 
+    /// <summary>
+    /// The lines move by the next button alone, so the arrows and swipes have no page to go to.
+    /// </summary>
+    protected override int PageCount { get { return 1; } }
+
     protected override void _InitializeScene(params object[] param)
     {
-        m_rootObj = ResourceLoader.GetResource(PrefabID.CGEventRoot, true);
-
-        if (m_rootObj == null)
+        if (!_LoadRoot(PrefabID.CGEventRoot))
             return;
-
-        UILib.AutoPositionOnScreen(m_rootObj.transform);
-
-        Transform bg = m_rootObj.transform.FindChild("bg");
-
-        UtilityLib.SetLossyScale(bg, new Vector3(Screen.width, Screen.height, 1.0f));
 
         Transform tempTrans = m_rootObj.transform.FindChild("LOWER_RIGHT/next button");
 
@@ -49,24 +45,6 @@ public class CGEventScene : Scene
         m_playerName = DataManager.Instance.Get(DataManager.DataID.PlayerName).ToString();
 
         _StartStory((int)param[0], (int)param[1]);
-    }
-
-    protected override bool _HasInitializeScene()
-    {
-        if (UtilityLib.CheckIfOneIsNull(m_rootObj))
-            return false;
-
-        TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_OUT);
-
-        return true;
-    }
-
-    /// <summary>
-    /// The back key skips the rest of the story.
-    /// </summary>
-    public override void OnDeviceBackButtonPress()
-    {
-        _OnEndStory();
     }
 
     private void _StartStory(int charIndex, int cgIndex)
@@ -86,13 +64,13 @@ public class CGEventScene : Scene
         m_cgRend.sprite = ResourceLoader.GetResource(SpriteID.Nerd_Senpai_CG + cgIndex);
         m_cgRend.gameObject.SetActive(false);
 
-        _ShowLine();
+        _UpdateScreen();
     }
 
     /// <summary>
     /// The empty line reveals the illustration on its own; the lines after it are shown over it.
     /// </summary>
-    private void _ShowLine()
+    protected override void _UpdateScreen()
     {
         string line = m_lines[m_lineIndex];
 
@@ -107,33 +85,30 @@ public class CGEventScene : Scene
     {
         if (++m_lineIndex < m_lines.Length)
         {
-            _ShowLine();
+            _UpdateScreen();
             return;
         }
 
-        _OnEndStory();
+        _OnBackButtonPress();
     }
 
-    private void _OnEndStory()
+    /// <summary>
+    /// Once the screen is black, the next new character's story starts, or the scene exits.
+    /// </summary>
+    protected override void _Leave()
     {
-        UIManager.IsActive = false;
+        Character next = _GetNextNewCharacter();
 
-        TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_IN,
-            () => {
-                Character next = _GetNextNewCharacter();
+        if (next == null)
+        {
+            base._Leave();
+            return;
+        }
 
-                if (next != null)
-                {
-                    _StartStory(next.CharacterIndex, -1);
+        _StartStory(next.CharacterIndex, -1);
 
-                    UIManager.IsActive = true;
-                    TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_OUT);
-                }
-                else if (SceneManager.Instance != null)
-                {
-                    SceneManager.Instance.ExitCurrentScene();
-                }
-            });
+        UIManager.IsActive = true;
+        TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_OUT);
     }
 
     /// <summary>

@@ -98,7 +98,8 @@ public class FacebookManager : Manager
 
 	public void CallFBPublishWithScreenshot(Texture2D screenshot)
 	{
-		CallFBPublishWithScreenshot(screenshot.EncodeToPNG());
+		if(m_publisher == null) _Report(FBCallbackType.PUBLISH_POST, FBCallbackState.FAIL, FBData.CALLBACK_UNINITIALIZED_MANAGER);
+		else m_publisher.CallFBPublishWithScreenshot(screenshot);
 	}
 
 	private void _OnLogin(FBCallbackState state, string message)

@@ -119,7 +119,7 @@ public abstract class PagedScene : Scene
         _UpdateScreen();
     }
 
-    private void _OnBackButtonPress()
+    protected void _OnBackButtonPress()
     {
         UIManager.IsActive = false;
 

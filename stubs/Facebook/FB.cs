@@ -2,7 +2,7 @@
 // in place of Facebook's servers, and no network. Init and Logout act at once. Every other call
 // answers on the next frame, as the SDK's dialogs and requests do, with text made from the call:
 // a token from the permissions, a new id for each post or request. The local Graph holds no
-// friends and no requests, so a GET lists nothing.
+// friends and no requests, so a GET lists nothing, and it refuses a photo posted without an image.
 using System.Collections.Generic;
 using System.Text;
 using System.Text.Json;
@@ -61,9 +61,25 @@ public static class FB
 		_Answer(method + " " + query, callback, delegate() { return text; });
 	}
 
+	/// <summary>
+	/// A POST with files answers the new id with each file's field, name and byte count. A
+	/// me/photos POST without a non-empty "image" file answers an error.
+	/// </summary>
 	public static void API(string query, HttpMethod method, FacebookDelegate callback, WWWForm formData)
 	{
-		API(query, method, callback);
+		Dictionary<string, object> answer = new Dictionary<string, object>();
+		int imageSize = 0;
+		foreach((string field, string fileName, byte[] data) file in formData.m_files)
+		{
+			int size = file.data == null ? 0 : file.data.Length;
+			if(file.field == "image") imageSize = size;
+			answer[file.field] = new Dictionary<string, object> { { "file", file.fileName }, { "size", size } };
+		}
+		string error = null;
+		if(method == HttpMethod.POST && query == "me/photos" && imageSize == 0) error = "(#324) Requires upload file";
+		else answer["id"] = (++s_lastId).ToString();
+		string text = JsonSerializer.Serialize(answer);
+		_Answer(method + " " + query, callback, delegate() { return text; }, error);
 	}
 
 	public static void Feed(string toId, string link, string linkName, string linkCaption, string linkDescription, string picture,
@@ -82,12 +98,13 @@ public static class FB
 		_Answer("app request " + title, callback, delegate() { return text; });
 	}
 
-	private static void _Answer(string call, FacebookDelegate callback, System.Func<string> answer)
+	private static void _Answer(string call, FacebookDelegate callback, System.Func<string> answer, string error = null)
 	{
 		Answer holder = new GameObject("FacebookAnswer").AddComponent<Answer>();
 		holder.m_call = call;
 		holder.m_callback = callback;
 		holder.m_answer = answer;
+		holder.m_error = error;
 	}
 
 	/// <summary>
@@ -98,13 +115,14 @@ public static class FB
 		public string m_call;
 		public FacebookDelegate m_callback;
 		public System.Func<string> m_answer;
+		public string m_error;
 
 		private void Update()
 		{
 			Destroy(gameObject);
-			string text = m_answer();
-			Debug.Log("Facebook: " + m_call + " -> " + text);
-			if(m_callback != null) m_callback(new FBResult(text));
+			string text = m_error == null ? m_answer() : string.Empty;
+			Debug.Log("Facebook: " + m_call + " -> " + (m_error == null ? text : "error " + m_error));
+			if(m_callback != null) m_callback(new FBResult(text, m_error));
 		}
 	}
 }

@@ -19,12 +19,3 @@ namespace SVGImporter
 		public int sortingOrder { get; set; }
 	}
 }
-
-namespace SVGImporter.Document
-{
-	// The game imports this namespace without using a type of it; a namespace with no type is not
-	// seen from another assembly, so it holds this empty one.
-	internal static class Namespace
-	{
-	}
-}

@@ -18,18 +18,12 @@ namespace UnityEngine
 		public virtual string name { get { return m_name; } set { m_name = value; } }
 
 		/// <summary>
-		/// A GameObject is cloned with its children and components into the scene, at the
-		/// original's world position, and its Awake messages are sent. Other objects are copied.
+		/// The GameObject is cloned with its children and components into the scene, at the
+		/// original's world position, and its Awake messages are sent.
 		/// </summary>
 		public static Object Instantiate(Object original)
 		{
-			GameObject gameObj = original as GameObject;
-			if ((object)gameObj != null)
-				return gameObj._Instantiate();
-
-			Object copy = (Object)original.MemberwiseClone();
-			copy.name = original.name + " (Clone)";
-			return copy;
+			return ((GameObject)original)._Instantiate();
 		}
 
 		/// <summary>
@@ -520,17 +514,6 @@ namespace UnityEngine
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class DisallowMultipleComponent : Attribute
-	{
-	}
-}
-
-/// <summary>
-/// The game imports this namespace and uses none of it. A namespace is only seen from another
-/// assembly when it holds a type.
-/// </summary>
-namespace UnityEngine.UI
-{
-	internal static class Namespace
 	{
 	}
 }

@@ -233,7 +233,6 @@ namespace UnityEngine
 	public static class Input
 	{
 		public static int touchCount { get { return Player.s_touches.Length; } }
-		public static Touch[] touches { get { return (Touch[])Player.s_touches.Clone(); } }
 
 		public static Touch GetTouch(int index)
 		{

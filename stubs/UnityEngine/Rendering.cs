@@ -243,15 +243,12 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Animates nothing; keeps the state it was told to play.
+	/// Animates nothing.
 	/// </summary>
 	public sealed class Animator : Behaviour
 	{
-		private string m_stateName;
-
 		public void Play(string stateName)
 		{
-			m_stateName = stateName;
 		}
 	}
 

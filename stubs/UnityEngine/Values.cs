@@ -116,8 +116,6 @@ namespace UnityEngine
 		}
 
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 	}
 
 	public struct Rect
@@ -224,14 +222,12 @@ namespace UnityEngine
 		public static int seed { set { s_random = new System.Random(value); } }
 
 		/// <summary>
-		/// min inclusive, max exclusive; min when the two are equal; (max, min] when max is below.
+		/// min inclusive, max exclusive; min when max is not above it.
 		/// </summary>
 		public static int Range(int min, int max)
 		{
 			if (min < max)
 				return s_random.Next(min, max);
-			if (min > max)
-				return min - s_random.Next(0, min - max);
 			return min;
 		}
 

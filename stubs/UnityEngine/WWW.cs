@@ -75,11 +75,11 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Form fields for a POST; keeps the files added to it.
+	/// Form fields for a POST; keeps the files added to it for the service that receives them.
 	/// </summary>
 	public sealed class WWWForm
 	{
-		private readonly List<(string field, string fileName, byte[] data)> m_files = new List<(string field, string fileName, byte[] data)>();
+		internal readonly List<(string field, string fileName, byte[] data)> m_files = new List<(string field, string fileName, byte[] data)>();
 
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName)
 		{

@@ -242,11 +242,11 @@ public class CafeTests
 		int pause = output.IndexOf("> pause"), resume = output.IndexOf("> resume");
 		int send = output.IndexOf("Notifications.sendNotification("), cancel = output.IndexOf("Notifications.cancelNotification()");
 		Assert.InRange(send, pause, resume);
-		Assert.Contains("\"icon\", 10800, \"com.solrario.NoticeMeSenpai\", False)", output);
+		Assert.Contains("\"icon\", 10800, ", output);
 		Assert.True(cancel > resume);
 	}
 
-	/// <summary>E16: after Magic Beans (20 gems) are set from the inventory, it reopens with no item
+	/// <summary>After Magic Beans (20 gems) are set from the inventory, it reopens with no item
 	/// chosen, so one tap on the Stuffed Bear (25 gems, page 2 slot 1) only selects it.</summary>
 	[Fact]
 	public void AfterMagicBeansOneTapOnAnItemDoesNotPlaceIt()

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 
 /// <summary>
 /// Starts the host as its own process, as a player would, feeds it a command script and returns
@@ -12,8 +14,15 @@ public static class HostRun
 	/// <summary>The data folders of this test run, deleted when the test process exits.</summary>
 	private static readonly string s_root = Directory.CreateTempSubdirectory("game-test-").FullName;
 
+	/// <summary>
+	/// A local port that is bound but not listening, so each connection to it is refused: the
+	/// host's http_proxy unless a test gives its own, so no run reaches this machine's network.
+	/// </summary>
+	private static readonly Socket s_noInternet = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+
 	static HostRun()
 	{
+		s_noInternet.Bind(new IPEndPoint(IPAddress.Loopback, 0));
 		// By its own process: the test runner ends this one a moment after the last test.
 		AppDomain.CurrentDomain.ProcessExit += delegate { Process.Start("rm", new[] { "-rf", s_root }); };
 	}
@@ -32,6 +41,7 @@ public static class HostRun
 	public static string Run(string dataDir, IDictionary<string, string> environment, params string[] commands)
 	{
 		ProcessStartInfo info = new ProcessStartInfo("dotnet");
+		info.Environment["http_proxy"] = "http://" + s_noInternet.LocalEndPoint;
 		if (environment != null)
 			foreach (KeyValuePair<string, string> variable in environment)
 				info.Environment[variable.Key] = variable.Value;

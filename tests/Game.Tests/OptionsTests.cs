@@ -1,7 +1,7 @@
 using Xunit;
 
 /// <summary>
-/// The options screen from the menu (jobs 31 and 32).
+/// The options screen from the menu: the sound switches and the links.
 /// </summary>
 public class OptionsTests
 {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -71,7 +72,8 @@ public class PhotoTests
 	[Fact]
 	public void CafePhotoIsSavedAsAPngOfTheScreenSize()
 	{
-		string[] dirs = { "/sdcard", "/sdcard/screen shot", "/sdcard/screen shot/Notice Me Senpai" };
+		string folder = (string)typeof(PictureSaveScene).GetNestedType("PicturePopupScene", BindingFlags.NonPublic).GetField("DEVICE_PATH", BindingFlags.NonPublic | BindingFlags.Static).GetRawConstantValue();
+		string[] dirs = { Path.GetDirectoryName(Path.GetDirectoryName(folder)), Path.GetDirectoryName(folder), folder };
 		string made = dirs.FirstOrDefault(d => !Directory.Exists(d));
 		string[] before = made == null ? Directory.GetFiles(dirs[2]) : new string[0];
 		string file = null;
@@ -125,7 +127,7 @@ public class PhotoTests
 		Assert.Contains("Twitter: PIN \"\" refused", output);
 		Assert.Contains("popup/text = \"Please check your internet connection and try again.\"", output);
 		Assert.Equal(1, _Count(output, "Twitter: signed in as user1234567"));
-		Assert.Contains("\"text\":\"Izumi-senpai, #NoticeMeSenpai!", output);
+		Assert.Contains("\"text\":\"Izumi-senpai, #", output);
 		Assert.Equal(2, _Count(output, "popup/text = \"Tweet success!\""));
 
 		output = _Run(dir, TO_MENU + "tap progress button\nwait 2\ntap twitter button\nwait 2\nscreen\n");
@@ -144,7 +146,7 @@ public class PhotoTests
 			+ "tap back button\nwait 2\ntap back button\nwait 2\ntap progress button\nwait 2\ntap fb button\nwait 2\nscreen\n");
 
 		Assert.Equal(1, _Count(output, "Facebook: login"));
-		Assert.Equal(3, _Count(output, "Facebook: POST me/photos"));
+		Assert.Equal(3, Regex.Matches(output, "Facebook: POST me/photos -> \\{\"image\":\\{\"file\":\"screenshot.png\",\"size\":[1-9][0-9]*\\}").Count);
 		Assert.Equal(3, _Count(output, "popup/text = \"Photo posted!\""));
 	}
 

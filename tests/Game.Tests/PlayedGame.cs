@@ -10,11 +10,9 @@ using System.Linq;
 /// </summary>
 internal static class PlayedGame
 {
-	public const string FILE_NAME = "com.solrario.noticemesenpai.SaveData.bin";
-
 	/// <summary>
 	/// Places in the save, counted back from its end, which holds the raw memory image of
-	/// DataManager.Data (jobs.md C): 5 bools of 4 bytes, then coins, gems, ..., the time stamp
+	/// DataManager.Data: 5 bools of 4 bytes, then coins, gems, ..., the time stamp
 	/// (year, month, day, hour, minute, second).
 	/// </summary>
 	public const int BGM_ON = 120, SFX_ON = 116, COINS = 100, GEMS = 92, COFFEE = 84, VOLUME = 68, THEME = 60, DAYS_PLAYING = 52, TIME_STAMP = 48;
@@ -33,11 +31,12 @@ internal static class PlayedGame
 	/// <summary>Offline, a new day opens the daily reward first; its "no internet" cancel leads on.</summary>
 	public static readonly string[] ToCafe = { "wait 6", "tap ok button", "wait 2", "tap cancel button", "wait 2" };
 
-	private static readonly Lazy<byte[]> s_save = new Lazy<byte[]>(() =>
+	/// <summary>The save file of that first run.</summary>
+	private static readonly Lazy<string> s_save = new Lazy<string>(() =>
 	{
 		string dir = HostRun.NewDataFolder();
 		HostRun.Run(dir, FirstRun);
-		return Save(dir);
+		return SaveFile(dir);
 	});
 
 	/// <summary>After the tutorial's popup: the player's and the cafe's names, up to the profile summary.</summary>
@@ -49,14 +48,20 @@ internal static class PlayedGame
 	public static string NewFolder(int gems = 0)
 	{
 		string dir = HostRun.NewDataFolder();
-		File.WriteAllBytes(Path.Combine(dir, FILE_NAME), s_save.Value);
+		File.Copy(s_save.Value, Path.Combine(dir, Path.GetFileName(s_save.Value)));
 		SetSecureInt(dir, GEMS, gems);
 		return dir;
 	}
 
+	/// <summary>The one file that the game keeps in its data folder.</summary>
+	public static string SaveFile(string dir)
+	{
+		return Directory.GetFiles(dir).Single();
+	}
+
 	public static byte[] Save(string dir)
 	{
-		return File.ReadAllBytes(Path.Combine(dir, FILE_NAME));
+		return File.ReadAllBytes(SaveFile(dir));
 	}
 
 	/// <summary>A SecureInt: its key, then the value masked with it.</summary>
@@ -73,7 +78,7 @@ internal static class PlayedGame
 
 	public static void SetInt(string dir, int fromEnd, int value)
 	{
-		using (FileStream file = File.OpenWrite(Path.Combine(dir, FILE_NAME)))
+		using (FileStream file = File.OpenWrite(SaveFile(dir)))
 		{
 			file.Seek(-fromEnd, SeekOrigin.End);
 			file.Write(BitConverter.GetBytes(value), 0, 4);

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 using Xunit;
 
 /// <summary>
-/// The daily reward, the rewarded video and the banner (jobs 17 to 19).
+/// The daily reward, the rewarded video and the banner.
 /// </summary>
 public class RewardTests
 {
@@ -73,13 +73,15 @@ public class RewardTests
 	}
 
 	[Fact]
-	public void RewardedVideoGivesGemsWhenWatchedAndNothingWhenRefused()
+	public void RewardedVideoGivesGemsOnlyWhenWatchedAndNothingWhenRefused()
 	{
-		string output = HostRun.Run(PlayedGame.NewFolder(), PlayedGame.ToCafe.Concat(_OpenAdPopUp()).Concat(new[] { "screen", "tap cancel button", "wait 2", "screen" })
+		string output = HostRun.Run(PlayedGame.NewFolder(), PlayedGame.ToCafe.Concat(_OpenAdPopUp()).Concat(new[] { "tap okButton", "wait 2", "screen", "tap cancel button", "wait 2", "screen" })
 			.Concat(_OpenAdPopUp()).Concat(new[] { "tap watchButton", "wait 1", "screen", "tap okButton", "wait 2", "screen" }).ToArray());
 		string[] screens = output.Split("> screen");
 
 		Assert.Contains("askPart/prompt = \" Watch video ad for gems?\"", screens[1]);
+		Assert.DoesNotContain("winPart", screens[1]);
+		Assert.Contains("GameRoot (Clone)/LOWER_LEFT/gem/text = \"0\"", screens[1]);
 		Assert.Contains("scene: GameScene", screens[2]);
 		Assert.Contains("GameRoot (Clone)/LOWER_LEFT/gem/text = \"0\"", screens[2]);
 		Assert.Contains("Chartboost: rewarded video completed", screens[2]);

@@ -4,7 +4,8 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// Themes and the expanded cafe (jobs 13 to 16), from the menu's theme button.
+/// Themes and the expanded cafe: unlocking it, buying and equipping a theme, and dragging the cafe,
+/// from the menu's theme button.
 /// </summary>
 public class ThemeTests
 {
@@ -63,7 +64,7 @@ public class ThemeTests
 	}
 
 	/// <summary>
-	/// A drag moves the cafe and its spots left (job 16: by twice the drag, down to its end); a
+	/// A drag moves the cafe and its spots left (by twice the drag, down to its end); a
 	/// drag back brings them back to the start.
 	/// </summary>
 	[Fact]

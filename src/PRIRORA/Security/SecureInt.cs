@@ -23,7 +23,5 @@ namespace PRIRORA.Security
 
 		public static implicit operator int(SecureInt secure) { return secure.Value; }
 		public static implicit operator SecureInt(int value) { return new SecureInt(value); }
-
-		public override string ToString() { return Value.ToString(); }
 	}
 }

@@ -205,8 +205,7 @@ public class AdPopUpScene : Scene
 						{
 							if(m_prizeType == CurrencyType.Coin)
 							{
-								// These ribbon values only display the prize; the amounts granted
-								// are set in _OnOKButtonPress.
+								// These ribbon values show the prize that _OnOKButtonPress grants.
 								numberText.text = "100!";
 							}
 							else
@@ -320,8 +319,8 @@ public class AdPopUpScene : Scene
 		}
 		else
 		{
-			// Gem grant amount; the ribbon text set during init is separate.
-			GameManager.Instance.GetCafe.AddGems(10);
+			// The same amount as the ribbon shows.
+			GameManager.Instance.GetCafe.AddGems(5);
 		}
 
 		// Marks the video as watched, so later popups offer coins instead of gems.

@@ -145,6 +145,10 @@ public partial class AlbumScene : Scene
 		{
 			if (m_sRend != null)
 			{
+				// The texture of the photo shown before is made for this slot alone, so it goes.
+				if (m_sRend.sprite != null && m_sRend.sprite != m_defaultSprite)
+					Object.Destroy(m_sRend.sprite.texture);
+
 				if (t != null)
 				{
 					// The scale makes any texture fill the same on-screen size as

@@ -7,8 +7,8 @@ using PRIRORA.UI;
 public partial class AlbumScene : Scene
 {
 	/// <summary>
-	/// Every slot gets a fresh texture for page * 5 + slot; slots with no stored photo go back to
-	/// the prefab's default sprite.
+	/// Every slot with a stored photo gets a fresh texture for page * 5 + slot; slots with no
+	/// stored photo go back to the prefab's default sprite.
 	/// </summary>
 	private void _PopulateImages()
 	{
@@ -17,13 +17,14 @@ public partial class AlbumScene : Scene
 
 		for (int i = 0; i < m_imageObjs.Length; ++i)
 		{
-			Texture2D t = new Texture2D(0, 0, TextureFormat.ARGB32, false);
 			byte[] array = DataManager.Instance.GetPhoto(m_charIndex, m_currentPageIndex * MAX_PHOTOS_PER_PAGE + i);
 			if (array == null)
 			{
 				m_imageObjs[i].SetSprite(null);
 				continue;
 			}
+
+			Texture2D t = new Texture2D(0, 0, TextureFormat.ARGB32, false);
 
 			t.LoadImage(array);
 			t.Apply();

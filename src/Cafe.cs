@@ -625,6 +625,17 @@ public class Cafe
 				personLeft.TimeFramesElapsed = 0;
 
 				m_areaArray [personLeft.AreaIndex].CharacterIndexInArea = -1;
+				// The seat is free again: the guest and the item leave the lists of who sat
+				// where, and the item is free on its side.
+				int seat = charactersWhoCame.IndexOf (personLeft);
+				if (seat > -1) {
+					charactersWhoCame.RemoveAt (seat);
+					itemsInsideCafe.RemoveAt (seat);
+				}
+				List<Item> freeItems = (personLeft.AreaIndex < 5 || personLeft.AreaIndex == 10) ? unoccupiedItemsA : unoccupiedItemsB;
+				if (!freeItems.Contains (area.ItemInArea)) {
+					freeItems.Add (area.ItemInArea);
+				}
 				personLeft.AreaIndex = -1;
 			}
 
@@ -636,7 +647,7 @@ public class Cafe
 						continue;
 					}
 					// Each free item on this side is matched with queued visitors who like it, and
-					// an item already taken this run is skipped.
+					// an item whose guest is still seated is skipped.
 					if (person.ItemPreferences.Contains (unoccupiedItemsA [j]) && !itemsInsideCafe.Contains (unoccupiedItemsA [j])) {
 						peopleFromShortListA.Add (person);
 					}
@@ -680,7 +691,9 @@ public class Cafe
 			pplInside = 0;
 
 			foreach (Character person in CharacterManager.Instance.CharacterShortListB) {
-				if (charactersWhoCame.Contains (person)) {
+				// A guest on both shortlists moves through the A loop above. Only while waiting to
+				// visit may they also try for a seat on this side.
+				if (CharacterManager.Instance.CharacterShortListA.Contains (person) && person.CurrentState != Character.State.ToVisit) {
 					continue;
 				}
 				switch (person.CurrentState) {
@@ -797,6 +810,17 @@ public class Cafe
 				personLeft.TimeFramesElapsed = 0;
 
 				m_areaArray [personLeft.AreaIndex].CharacterIndexInArea = -1;
+				// The seat is free again: the guest and the item leave the lists of who sat
+				// where, and the item is free on its side.
+				int seat = charactersWhoCame.IndexOf (personLeft);
+				if (seat > -1) {
+					charactersWhoCame.RemoveAt (seat);
+					itemsInsideCafe.RemoveAt (seat);
+				}
+				List<Item> freeItems = (personLeft.AreaIndex < 5 || personLeft.AreaIndex == 10) ? unoccupiedItemsA : unoccupiedItemsB;
+				if (!freeItems.Contains (area.ItemInArea)) {
+					freeItems.Add (area.ItemInArea);
+				}
 				personLeft.AreaIndex = -1;
 			}
 
@@ -840,10 +864,10 @@ public class Cafe
 
 			for (int key = 0; key < m_areaArray.Length; key++) {
 				// This relies on the paired indices of itemsInsideCafe and charactersWhoCame. The
-				// same Item object placed in two areas would seat the same guest twice. Use counts
-				// are incremented on every step, so guests already seated are counted again.
+				// same Item object placed in two areas would seat the same guest twice. Only a guest
+				// new to the seat is seated and counted.
 				for (int value = 0; value < itemsInsideCafe.Count; value++) {
-					if (m_areaArray [key].ItemInArea == itemsInsideCafe [value]) {
+					if (m_areaArray [key].ItemInArea == itemsInsideCafe [value] && m_areaArray [key].CharacterIndexInArea != charactersWhoCame [value].CharacterIndex) {
 						DataManager.Instance.IncrementItemUseCount (charactersWhoCame [value].CharacterIndex, itemsInsideCafe [value].ItemIndex);
 						m_areaArray [key].CharacterIndexInArea = charactersWhoCame [value].CharacterIndex;
 						charactersWhoCame [value].AreaIndex = key;
@@ -1112,8 +1136,9 @@ public class Cafe
 			return;
 		}
 
-		if (item.ItemSize == 2 && areaIndex != 10 || (item.ItemSize == 2 && areaIndex != 11)) {
+		if (item.ItemSize == 2 && areaIndex != 10 && areaIndex != 11) {
 			DebugLogEditor ("Wrong Index");
+			return;
 		}
 		// The two-slot areas 10 and 11 first clear the areas they cover (3 and 4, 8 and 9).
 		// Placing into 3, 4, 8 or 9 does not clear 10 or 11.
@@ -1134,10 +1159,14 @@ public class Cafe
 			}
 		}
 
+		// The item it replaces is removed first, so a guest seated there is sent away and logged.
+		if (m_areaArray [areaIndex].ItemInArea != null) {
+			this.RemoveItemInArea (m_areaArray [areaIndex].ItemInArea);
+		}
+
 		m_areaArray [areaIndex].ItemInArea = item;
 
-		// The new item always starts with no guest. Any occupant of the area it replaced is not
-		// sent away or logged.
+		// The new item always starts with no guest.
 		m_areaArray [areaIndex].CharacterIndexInArea = -1;
 
 		m_itemsInCafe = new List<Item> ();

@@ -141,8 +141,9 @@ public class CollectionScene : Scene {
         }
 
         // This recomputes everything, since a child scene may have changed visit counts, interest
-        // levels or the café name.
+        // levels or the café name; the next share takes a new screenshot of it.
         _UpdateData();
+        m_screenShot = null;
         UIManager.IsActive = true;
 
         // Fade back out only if something faded the screen to black, such as the detail views or

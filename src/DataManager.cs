@@ -289,11 +289,8 @@ public class DataManager : Manager
             if(areaList.Count > i)
             {
                 s_arrayData.logChars[i] = areaList[i].CharacterIndexInArea;
-                if(areaList[i].ItemInArea != null)
-                {
-                    // With no item, the previous logItems value in this slot is left as it was.
-                    s_arrayData.logItems[i] = areaList[i].ItemInArea.ItemIndex;
-                }
+                // With no item, -1 is stored, which loads back as no item.
+                s_arrayData.logItems[i] = areaList[i].ItemInArea != null ? areaList[i].ItemInArea.ItemIndex : -1;
 
                 if (areaList[i].CoinsInArea != 0)
                 {
@@ -333,9 +330,9 @@ public class DataManager : Manager
 
                 if(GameManager.Instance != null)
                 {
-                    // The stored item index is used without a range check. A -1 here, or a list
-                    // shorter than the saved index, throws.
-                    newArea.ItemInArea = GameManager.Instance.GetCafe.ItemList[s_arrayData.logItems[i]];
+                    // -1 is a sale with no item. A list shorter than the saved index throws.
+                    if(s_arrayData.logItems[i] != -1)
+                        newArea.ItemInArea = GameManager.Instance.GetCafe.ItemList[s_arrayData.logItems[i]];
                 }
 
                 // A positive value is read as gems; zero or negative is read as coins, undoing the
@@ -732,10 +729,10 @@ public class DataManager : Manager
                 break;
         }
 
-        // Save
+        // Save; the byte overload refuses data above MAX_SPRITE_SIZE
         SavePhoto(manIndex, slotIndex, raw);
 
-        return true;
+        return raw.Length <= MAX_SPRITE_SIZE;
     }
 
     /// <summary>
@@ -849,14 +846,14 @@ public class DataManager : Manager
                     if (s_arrayData.ownerName.Contains("0123456789"))
                         return string.Empty;
                     else
-                        return s_arrayData.ownerName.Replace(" ", string.Empty);
+                        return s_arrayData.ownerName.TrimEnd(' ');
                 }
             case DataID.CafeName:
                 {
                     if (s_arrayData.cafeName.Contains("0123456789"))
                         return string.Empty;
                     else
-                        return s_arrayData.cafeName.Replace(" ", string.Empty);
+                        return s_arrayData.cafeName.TrimEnd(' ');
                 }
         }
         // Ids without a case, such as ClothingCount or Size, return boxed false rather than a
@@ -955,12 +952,12 @@ public class DataManager : Manager
     void _SetDaysPlaying()
     {
         // Only the day of the month is compared, so the same date in different months still counts
-        // as a new day. The gap below uses the full timestamp.
+        // as a new day. The gap below counts calendar days.
         GameParam.IsNewDay = (SecureInt)System.DateTime.Now.Day - s_data.day != 0;
-        int dayGap = System.DateTime.Now.Subtract(GetRecordedTime()).Days;
+        int dayGap = System.DateTime.Now.Date.Subtract(GetRecordedTime().Date).Days;
 
-        // A gap of exactly one whole day continues the streak. Days counts full 24-hour periods,
-        // so 23 hours past midnight gives 0 and 25 hours gives 1.
+        // A gap of exactly one calendar day continues the streak, however few hours lie between
+        // the two plays; a skipped calendar day breaks it.
         if (dayGap == 1 && GameParam.IsNewDay)
         {
             s_data.daysPlaying++;
@@ -974,7 +971,7 @@ public class DataManager : Manager
         }
         else if (dayGap > 0) // New day and not 1 day diff, the player must reset!
         {
-            // Any gap of more than one whole day breaks the streak.
+            // Any gap of more than one calendar day breaks the streak.
             s_data.daysPlaying = -1;
         }
         else

@@ -172,7 +172,7 @@ public class GameDatabase
 
     public static string GetAreaName(int i)
     {
-        return "Spot " + 1;
+        return "Spot " + i;
     }
 
     /// <summary>

@@ -1243,6 +1243,8 @@ public class GameScene : Scene {
                     SVGAssetID assetId = SVGAssetID.ItemStartIndex + item.ItemIndex;
                     this.m_areaItemRenderers[ii].vectorGraphics = ResourceLoader.GetResource(assetId);
                     this.m_areaItemRenderers[ii].enabled = true;
+                    // Shown again, in case a favourite's item hid it (below).
+                    this.m_areaItemTransforms[ii].gameObject.SetActive(true);
 
                     // These items move the character spot down so the character lines up with the
                     // item. The spot is reset to zero when the area empties.

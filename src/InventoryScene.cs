@@ -920,9 +920,9 @@ public class InventoryScene : Scene {
                 }
             }
 
-            // m_deleg already holds the callback, and deleg is the same delegate. Adding it again
-            // makes a two-entry invocation list, so invoking m_deleg calls the callback twice.
-            m_deleg += deleg;
+            // m_deleg already holds the callback, and deleg is the same delegate, so it is set
+            // once and the confirm button calls it once.
+            m_deleg = deleg;
 
             m_root.gameObject.SetActive(true);
 

@@ -180,8 +180,9 @@ public class ShopScene : Scene
 
 	/// <summary>
 	/// Scale for each shop position, offset by one: position p uses element p+1. Element 0 is a
-	/// placeholder, and elements 1-4 are the coffees. The list needs at least
-	/// MAX_PAGES*MAX_ITEMS_PER_PAGE+1 = 53 entries to cover every position that can show on screen.
+	/// placeholder, and elements 1-4 are the coffees. Its 51 entries cover every position that can
+	/// show on screen: the 4 coffees and the 46 items of ItemList, positions 0-49. Later positions
+	/// are hidden before their scale is read.
 	/// </summary>
 	public static readonly float[] m_itemScales = new float[]
 	{	

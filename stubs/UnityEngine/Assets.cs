@@ -142,6 +142,8 @@ namespace UnityEngine
 			return sprite;
 		}
 
+		public Texture2D texture { get { return m_texture; } }
+
 		internal Vector2 _Size()
 		{
 			return new Vector2(m_rect.width / m_pixelsToUnits, m_rect.height / m_pixelsToUnits);

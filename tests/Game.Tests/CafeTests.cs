@@ -53,6 +53,13 @@ public class CafeTests
 		return values;
 	}
 
+	/// <summary>How often a senpai sat at an item: the save starts with a block for each senpai
+	/// (their photo sizes, these counts, 20 photos, favourites, nickname, state and interval).</summary>
+	private static int _UseCount(string dir, int senpai, int item)
+	{
+		return BitConverter.ToInt32(PlayedGame.Save(dir), senpai * (4 + 4 * 20 + 4 + 4 * 46 + 20 * 16384 + 5 * 4) + 4 + 4 * 20 + 4 + 4 * item);
+	}
+
 	private static float _SavedVolume(string dir)
 	{
 		return BitConverter.Int32BitsToSingle(PlayedGame.Int(dir, PlayedGame.VOLUME));
@@ -80,7 +87,7 @@ public class CafeTests
 
 		Assert.Contains("\"Profile Summary\"", output);
 		Assert.Contains("\"\\n\\nCharacter Name:\\nAlexandriann\\n\\nCafe Name:\\nMoonlight Ga Cafe\"", output);
-		Assert.Contains("info root/text = \"MoonlightGa Cafe\"", HostRun.LastScreen(output));
+		Assert.Contains("info root/text = \"Moonlight Ga Cafe\"", HostRun.LastScreen(output));
 	}
 
 	/// <summary>Izumi stays 6 steps of 5 minutes, then leaves paying; the coffee lasts 10 steps.</summary>
@@ -96,6 +103,26 @@ public class CafeTests
 		Assert.Equal(0, _Saved(dir, "logChars")[0]);
 		Assert.Equal(1, _Saved(dir, "visitCounts")[0]);
 		Assert.Equal(0f, _SavedVolume(dir));
+	}
+
+	/// <summary>
+	/// In the expanded cafe Hideki, online, always comes to the PC Station in small6 while the
+	/// Magic Beans in coffee spot 2 last (4 steps): he sits once, for one step, then leaves paying.
+	/// </summary>
+	[Fact]
+	public void CustomersOnTheSecondSideLeavePayingAndEachSeatingCountsOnce()
+	{
+		string dir = PlayedGame.NewFolder(256);
+		_Run(dir, START, "tap menu button|wait 1|tap theme button|wait 3|tap buy button|wait 2", TO_CAFE, SHOP, _Buy(3),
+			"tap use now button|wait 3|tap coffee2|wait 3|tap back button|wait 2|tap shop button|wait 3|tap right arrow|tap right arrow|wait 1",
+			_Buy(0), "tap use now button|wait 3|tap small6|wait 3|pause");
+		PlayedGame.MoveTimeStamp(dir, TimeSpan.FromHours(-5));
+		using (var internet = RewardTests._Internet())
+			HostRun.Run(dir, RewardTests._Proxy(internet), "wait 6", "tap ok button", "wait 6", "tap 2/ok button", "wait 2", "quit");
+
+		Assert.Equal(1, _Saved(dir, "visitCounts")[15]);
+		Assert.Equal(-1, _Saved(dir, "areaChars")[5]);
+		Assert.Equal(1, _UseCount(dir, 15, 4));
 	}
 
 	[Fact]
@@ -153,6 +180,19 @@ public class CafeTests
 		Assert.InRange(_Saved(dir, "logPayment")[0], -10, -1);
 		int[] spots = _Saved(dir, "areaItems");
 		Assert.Equal(new[] { -1, 6 }, new[] { spots[0], spots[2] });
+	}
+
+	/// <summary>Buttermilk Cookies (page 7) set where Izumi sits send her away paying for the tea set.</summary>
+	[Fact]
+	public void PlacingAnItemWhereACustomerSitsSendsThemAwayPaying()
+	{
+		string dir = PlayedGame.NewFolder();
+		string screen = HostRun.LastScreen(_Run(dir, START, SHOP, "tap right arrow|tap right arrow|tap right arrow|wait 1|tap right arrow|tap right arrow|tap right arrow|wait 1",
+			_Buy(1), "tap use now button|wait 3|tap small1|wait 3", TO_CAFE, SALES));
+
+		Assert.Contains("Scroll Root/panel/name = \"Izumi\\nsenpai\"", screen);
+		Assert.Equal(new[] { 0, 6 }, new[] { _Saved(dir, "logChars")[0], _Saved(dir, "logItems")[0] });
+		Assert.Equal(21, _Saved(dir, "areaItems")[0]);
 	}
 
 	/// <summary>20 minutes away drink 4 steps of 50 from the Basic Beans.</summary>

@@ -17,7 +17,7 @@ public class RewardTests
 	/// The internet for the host's requests, as its http_proxy: a local server answering each
 	/// request with the next status of the list, then with 200.
 	/// </summary>
-	private static TcpListener _Internet(params int[] statuses)
+	internal static TcpListener _Internet(params int[] statuses)
 	{
 		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 		listener.Start();
@@ -37,7 +37,7 @@ public class RewardTests
 		return listener;
 	}
 
-	private static Dictionary<string, string> _Proxy(TcpListener internet)
+	internal static Dictionary<string, string> _Proxy(TcpListener internet)
 	{
 		return new Dictionary<string, string> { { "http_proxy", "http://" + internet.LocalEndpoint } };
 	}
@@ -54,8 +54,9 @@ public class RewardTests
 		Assert.Contains("MIDDLE_CENTER/1/root1/0/closed = \"1\"", screens[2]);
 		Assert.Contains("MIDDLE_CENTER/2/text = \"Premium Beans x3\"", screens[3]);
 
+		// Late the evening before, less than 24 hours ago: the next calendar day goes on with the streak.
 		int coins = PlayedGame.SecureInt(dir, PlayedGame.COINS);
-		PlayedGame.MoveTimeStamp(dir, TimeSpan.FromHours(-25));
+		PlayedGame.MoveTimeStamp(dir, DateTime.Today.AddMinutes(-1) - PlayedGame.TimeStamp(dir));
 		using (TcpListener internet = _Internet())
 			output = HostRun.Run(dir, _Proxy(internet), "wait 6", "tap ok button", "wait 6", "screen", "tap 2/ok button", "wait 2", "quit");
 		Assert.Contains("MIDDLE_CENTER/2/count = \"150\"", HostRun.LastScreen(output));
@@ -73,7 +74,7 @@ public class RewardTests
 	}
 
 	[Fact]
-	public void RewardedVideoGivesGemsOnlyWhenWatchedAndNothingWhenRefused()
+	public void RewardedVideoGivesTheGemsItShowsOnlyWhenWatchedAndNothingWhenRefused()
 	{
 		string output = HostRun.Run(PlayedGame.NewFolder(), PlayedGame.ToCafe.Concat(_OpenAdPopUp()).Concat(new[] { "tap okButton", "wait 2", "screen", "tap cancel button", "wait 2", "screen" })
 			.Concat(_OpenAdPopUp()).Concat(new[] { "tap watchButton", "wait 1", "screen", "tap okButton", "wait 2", "screen" }).ToArray());
@@ -86,7 +87,8 @@ public class RewardTests
 		Assert.Contains("GameRoot (Clone)/LOWER_LEFT/gem/text = \"0\"", screens[2]);
 		Assert.Contains("Chartboost: rewarded video completed", screens[2]);
 		Assert.DoesNotContain("askPart", screens[3]);
-		Assert.Contains("GameRoot (Clone)/LOWER_LEFT/gem/text = \"10\"", screens[4]);
+		Assert.Contains("winPart/ribbon/number = \"5!\"", screens[3]);
+		Assert.Contains("GameRoot (Clone)/LOWER_LEFT/gem/text = \"5\"", screens[4]);
 	}
 
 	[Fact]

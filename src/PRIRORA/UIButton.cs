@@ -254,12 +254,12 @@ namespace PRIRORA{namespace UI{
 		public void NotifyButtonPressSuccess()
 		{
 			// The release is processed before the success delegate, so the visuals are restored
-			// before the callback runs.
+			// and a toggle has flipped before the callback runs.
 			m_isTouchOnButton = true;
 			NotifyButtonDownIsHovering(false);
+			_OnButtonUp();
 			if(m_successDelegate != null)
 				m_successDelegate();
-			_OnButtonUp();
 		}
 		
 		public override void Update(float dt)

@@ -40,7 +40,7 @@ public class FrameworkTests
 	{
 		Ticker ticker = _NewWorld();
 		GameObject uiCamera = new GameObject("UICamera");
-		uiCamera.AddComponent<Camera>();
+		uiCamera.AddComponent<Camera>().orthographicSize = Screen.height * 0.5f;
 		uiCamera.AddComponent<PRIRORA.UI.UICamera>();
 		_CreateManager<SceneManager>(ticker.Root);
 		SceneManager.Instance.SetCurrentSceneChild<TestScene>();
@@ -60,6 +60,33 @@ public class FrameworkTests
 	{
 		for (float t = 0f; t < seconds; t += 0.1f)
 			Player.Frame(0.1f);
+	}
+
+	/// <summary>One frame with a finger at this screen point (screen centre is world 0, 0).</summary>
+	private static void _Touch(TouchPhase phase, float x, float y)
+	{
+		Touch touch = new Touch();
+		touch.phase = phase;
+		touch.position = new Vector2(x, y);
+		Player.SetTouches(touch);
+		Player.Frame(0.1f);
+	}
+
+	/// <summary>As the host taps: down on one frame, up on the next.</summary>
+	private static void _Tap(float x, float y)
+	{
+		_Touch(TouchPhase.Began, x, y);
+		_Touch(TouchPhase.Ended, x, y);
+		Player.SetTouches();
+		Player.Frame(0.1f);
+	}
+
+	/// <summary>A new object at the world origin with a square hit box of this side.</summary>
+	private static GameObject _Boxed(string name, float side)
+	{
+		GameObject obj = new GameObject(name);
+		obj.AddComponent<BoxCollider2D>().size = new Vector2(side, side);
+		return obj;
 	}
 
 	[Fact]
@@ -153,6 +180,38 @@ public class FrameworkTests
 		AnimationLib.LerpAlphaColorChange(coins, 0.99f, 1f, 0.5f).onEnd = () => ends++;
 		_Run(1f);
 		Assert.Equal(1, ends);
+	}
+
+	[Fact]
+	public void ButtonAddedAsAnElementAnswersATap()
+	{
+		_NewWorldWithScene();
+		int presses = 0;
+		SceneManager.Instance.CurrentScene.UIManager.AddUIElement(new PRIRORA.UI.UIButton(_Boxed("button", 100f).transform, delegate { presses++; }));
+		_Tap(640f, 400f);
+		Assert.Equal(1, presses);
+	}
+
+	[Fact]
+	public void ToggleCallbackSeesTheNewState()
+	{
+		_NewWorldWithScene();
+		GameObject obj = _Boxed("sound", 100f);
+		obj.AddComponent<SpriteRenderer>();
+		bool? seen = null;
+		PRIRORA.UI.UIToggleButton toggle = null;
+		toggle = UILib.AddToggleButton(obj.transform, null, null, false, delegate { seen = toggle.IsTurnedOn; });
+		_Tap(640f, 400f);
+		Assert.True(seen);
+	}
+
+	[Fact]
+	public void ScrollHandleWithoutAListTakesATouch()
+	{
+		_NewWorldWithScene();
+		PRIRORA.UI.UIScrollerButton handle = new PRIRORA.UI.UIScrollerButton(_Boxed("scroller", 100f).transform, 0f, -412.2f, null);
+		_Touch(TouchPhase.Began, 640f, 400f);
+		Assert.Null(Record.Exception(() => handle.Update(0.1f)));
 	}
 
 	/// <summary>

@@ -274,12 +274,11 @@ namespace PRIRORA.UI
             if(element == null)
                 return;
 
-            // A button is added to both lists, so it is updated twice per frame and also counts as
-            // an element in hit tests.
+            // A button goes to the button list only: as an element it would block itself in
+            // GetButton and be updated twice per frame.
             if(element is UIButton)
                 AddButton(element as UIButton);
-            
-            if(m_activeUIElements != null)
+            else if(m_activeUIElements != null)
                 m_activeUIElements.Add(element);
         }
         //End Interface

@@ -49,8 +49,9 @@ namespace PRIRORA.UI
 	            m_isScrolling = false;
 	            return;
 	        }
-	        // While the list itself is being dragged, the handle does not take input.
-	        if (m_toFollow != null && m_toFollow.IsActive)
+	        // Without a list to follow, or while the list itself is being dragged, the handle does
+	        // not take input.
+	        if (m_toFollow == null || m_toFollow.IsActive)
 	        {
 	            m_isScrolling = false;
 	            return;

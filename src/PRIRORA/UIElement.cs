@@ -63,8 +63,8 @@ namespace PRIRORA{namespace UI{
 			if(m_transform == null)
 				return;
 			//collider center based on scale
-			float xS = m_transform.lossyScale.x;
-			float yS = m_transform.lossyScale.y;
+			float xS = Mathf.Abs(m_transform.lossyScale.x);
+			float yS = Mathf.Abs(m_transform.lossyScale.y);
 			m_colliderCenter = new Vector2(newCenter.x*xS, newCenter.y*yS);
 			
 			//collider size based on scale
@@ -79,8 +79,8 @@ namespace PRIRORA{namespace UI{
 			if(m_transform == null)
 				return;
 			//collider center based on scale
-			float xS = m_transform.lossyScale.x;
-			float yS = m_transform.lossyScale.y;
+			float xS = Mathf.Abs(m_transform.lossyScale.x);
+			float yS = Mathf.Abs(m_transform.lossyScale.y);
 			m_colliderCenter = new Vector2(m_oldCenter.x*xS, m_oldCenter.y*yS);
 			
 			//collider size based on scale
@@ -128,9 +128,8 @@ namespace PRIRORA{namespace UI{
 				if( spriteRend != null)
 				{
 					m_colliderCenter = Vector2.zero;
-					// bounds is already in world space, so multiplying by scale again applies the
-					// scale twice whenever it is not 1.
-					m_colliderSize = new Vector2(spriteRend.bounds.size.x*0.5f*xS, spriteRend.bounds.size.y*0.5f*yS);
+					// bounds is already in world space, so the scale is not applied again.
+					m_colliderSize = new Vector2(spriteRend.bounds.size.x*0.5f, spriteRend.bounds.size.y*0.5f);
 				}else
 				{
 					Debug.LogError("UIElements must have a BoxCollider2D component or a SpriteRenderer");

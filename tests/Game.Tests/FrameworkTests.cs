@@ -205,6 +205,32 @@ public class FrameworkTests
 		Assert.True(seen);
 	}
 
+	/// <summary>A frame that only shows a sprite is hit over the sprite's drawn size.</summary>
+	[Fact]
+	public void ScaledSpriteElementIsHitOverItsDrawnSize()
+	{
+		_NewWorldWithScene();
+		GameObject frame = new GameObject("frame");
+		frame.transform.localScale = new Vector3(2f, 2f, 1f);
+		frame.AddComponent<SpriteRenderer>().sprite = Sprite.Create(new Texture2D(100, 100, TextureFormat.ARGB32, false), new Rect(0f, 0f, 100f, 100f), Vector2.one * 0.5f, 1f);
+		UILib.AddUIElement(frame.transform);
+		Assert.True(UILib.WillHitUIElement(new Vector2(730f, 400f)));
+		Assert.False(UILib.WillHitUIElement(new Vector2(790f, 400f)));
+	}
+
+	[Fact]
+	public void MirroredElementStaysHitAfterItsColliderIsUpdated()
+	{
+		_NewWorldWithScene();
+		GameObject obj = _Boxed("mirrored", 100f);
+		obj.transform.localScale = new Vector3(-1f, 1f, 1f);
+		PRIRORA.UI.UIElement element = new PRIRORA.UI.UIElement(obj.transform);
+		element.UpdateCollider();
+		Assert.True(element.IsHit(Vector2.zero));
+		element.UpdateCollider(Vector2.zero, new Vector2(50f, 50f));
+		Assert.True(element.IsHit(Vector2.zero));
+	}
+
 	[Fact]
 	public void ScrollHandleWithoutAListTakesATouch()
 	{

@@ -89,6 +89,14 @@ public class FrameworkTests
 		return obj;
 	}
 
+	private static Transform[] _Rows(int count)
+	{
+		Transform[] rows = new Transform[count];
+		for (int i = 0; i < count; ++i)
+			rows[i] = new GameObject("panel").transform;
+		return rows;
+	}
+
 	[Fact]
 	public void FadeToBlackCallsBackOnceWhenDone()
 	{
@@ -238,6 +246,32 @@ public class FrameworkTests
 		PRIRORA.UI.UIScrollerButton handle = new PRIRORA.UI.UIScrollerButton(_Boxed("scroller", 100f).transform, 0f, -412.2f, null);
 		_Touch(TouchPhase.Began, 640f, 400f);
 		Assert.Null(Record.Exception(() => handle.Update(0.1f)));
+	}
+
+	/// <summary>The sales list's root sits under MIDDLE_CENTER, away from the world origin.</summary>
+	[Fact]
+	public void ListUnderAMovedParentFollowsADrag()
+	{
+		_NewWorldWithScene();
+		Transform root = _Boxed("Scroll Root", 200f).transform;
+		root.parent = new GameObject("MIDDLE_CENTER").transform;
+		root.parent.position = new Vector3(0f, 200f, 0f);
+		UILib.AddScroller(root, _Rows(7), PRIRORA.UI.UIScroller.ScrollTypes.TOP_TO_BOTTOM);
+		_Touch(TouchPhase.Began, 640f, 600f);
+		_Touch(TouchPhase.Moved, 640f, 500f);
+		Assert.Equal(100f, root.position.y);
+	}
+
+	[Fact]
+	public void ItemSpacingKeepsTheListsStartBound()
+	{
+		_NewWorldWithScene();
+		Transform root = _Boxed("Scroll Root", 200f).transform;
+		root.localPosition = new Vector3(0f, 100f, 0f);
+		PRIRORA.UI.UIScroller list = UILib.AddScroller(root, _Rows(7), PRIRORA.UI.UIScroller.ScrollTypes.TOP_TO_BOTTOM);
+		list.ItemSpacing = 116f;
+		list.PositionPercentage = 0f;
+		Assert.Equal(100f, root.localPosition.y);
 	}
 
 	/// <summary>

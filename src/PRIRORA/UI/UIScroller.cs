@@ -184,19 +184,19 @@ namespace PRIRORA.UI
             if (touch.phase == TouchPhase.Began)
             {
                 //revert back to default..
-                Vector3 pos = this.transform.position;
-                // The hit test uses the root's starting position, so a scrolled list keeps its
-                // original touch area.
-                this.transform.position = m_initRootPos;
+                Vector3 pos = this.transform.localPosition;
+                // The hit test uses the root's starting local position, so a scrolled list keeps
+                // its original touch area.
+                this.transform.localPosition = m_initRootPos;
                 if (!IsHit(UILib.ScreenToWorldPos(touch.position)))
                 {
                     // A touch that began outside turns the scroller inactive, so later phases of
                     // that touch are ignored.
                     m_isActive = false;
-                    this.transform.position = pos;
+                    this.transform.localPosition = pos;
                     return;
                 }
-                this.transform.position = pos;
+                this.transform.localPosition = pos;
                 m_basisTouchPos = xPos;
                 m_initScreenPos = touch.position;
                 if (m_scrollType == ScrollTypes.LEFT_TO_RIGHT || m_scrollType == ScrollTypes.RIGHT_TO_LEFT)
@@ -324,23 +324,22 @@ namespace PRIRORA.UI
                 // For LEFT_TO_RIGHT with 4 items, spacing 116 and start x 0, min is -348 so the
                 // last item can reach the start.
                 m_minPos = (m_contents.Length - 1) * -m_spacing + m_initRootPos.x;
-                // Adds to the current bound, so each call of the ItemSpacing setter shifts this
-                // bound by the start position again.
-                m_maxPos += m_initRootPos.x;
+                // The opposite bound is the start position itself.
+                m_maxPos = m_initRootPos.x;
             }
             else if (m_scrollType == ScrollTypes.RIGHT_TO_LEFT)
             {
-                m_minPos += m_initRootPos.x;
+                m_minPos = m_initRootPos.x;
                 m_maxPos = (m_contents.Length - 1) * m_spacing + m_initRootPos.x;
             }
             else if (m_scrollType == ScrollTypes.BOTTOM_TO_TOP)
             {
                 m_minPos = (m_contents.Length - 1) * -m_spacing + m_initRootPos.y;
-                m_maxPos += m_initRootPos.y;
+                m_maxPos = m_initRootPos.y;
             }
             else if (m_scrollType == ScrollTypes.TOP_TO_BOTTOM)
             {
-                m_minPos += m_initRootPos.y;
+                m_minPos = m_initRootPos.y;
                 m_maxPos = (m_contents.Length - 1) * m_spacing + m_initRootPos.y - 477.244f;
             }
             for (int i = 0; i < m_contents.Length; ++i)

@@ -40,7 +40,7 @@ public class FrameworkTests
 	{
 		Ticker ticker = _NewWorld();
 		GameObject uiCamera = new GameObject("UICamera");
-		uiCamera.AddComponent<Camera>();
+		uiCamera.AddComponent<Camera>().orthographicSize = Screen.height * 0.5f;
 		uiCamera.AddComponent<PRIRORA.UI.UICamera>();
 		_CreateManager<SceneManager>(ticker.Root);
 		SceneManager.Instance.SetCurrentSceneChild<TestScene>();
@@ -60,6 +60,41 @@ public class FrameworkTests
 	{
 		for (float t = 0f; t < seconds; t += 0.1f)
 			Player.Frame(0.1f);
+	}
+
+	/// <summary>One frame with a finger at this screen point (screen centre is world 0, 0).</summary>
+	private static void _Touch(TouchPhase phase, float x, float y)
+	{
+		Touch touch = new Touch();
+		touch.phase = phase;
+		touch.position = new Vector2(x, y);
+		Player.SetTouches(touch);
+		Player.Frame(0.1f);
+	}
+
+	/// <summary>As the host taps: down on one frame, up on the next.</summary>
+	private static void _Tap(float x, float y)
+	{
+		_Touch(TouchPhase.Began, x, y);
+		_Touch(TouchPhase.Ended, x, y);
+		Player.SetTouches();
+		Player.Frame(0.1f);
+	}
+
+	/// <summary>A new object at the world origin with a square hit box of this side.</summary>
+	private static GameObject _Boxed(string name, float side)
+	{
+		GameObject obj = new GameObject(name);
+		obj.AddComponent<BoxCollider2D>().size = new Vector2(side, side);
+		return obj;
+	}
+
+	private static Transform[] _Rows(int count)
+	{
+		Transform[] rows = new Transform[count];
+		for (int i = 0; i < count; ++i)
+			rows[i] = new GameObject("panel").transform;
+		return rows;
 	}
 
 	[Fact]
@@ -153,6 +188,90 @@ public class FrameworkTests
 		AnimationLib.LerpAlphaColorChange(coins, 0.99f, 1f, 0.5f).onEnd = () => ends++;
 		_Run(1f);
 		Assert.Equal(1, ends);
+	}
+
+	[Fact]
+	public void ButtonAddedAsAnElementAnswersATap()
+	{
+		_NewWorldWithScene();
+		int presses = 0;
+		SceneManager.Instance.CurrentScene.UIManager.AddUIElement(new PRIRORA.UI.UIButton(_Boxed("button", 100f).transform, delegate { presses++; }));
+		_Tap(640f, 400f);
+		Assert.Equal(1, presses);
+	}
+
+	[Fact]
+	public void ToggleCallbackSeesTheNewState()
+	{
+		_NewWorldWithScene();
+		GameObject obj = _Boxed("sound", 100f);
+		obj.AddComponent<SpriteRenderer>();
+		bool? seen = null;
+		PRIRORA.UI.UIToggleButton toggle = null;
+		toggle = UILib.AddToggleButton(obj.transform, null, null, false, delegate { seen = toggle.IsTurnedOn; });
+		_Tap(640f, 400f);
+		Assert.True(seen);
+	}
+
+	/// <summary>A frame that only shows a sprite is hit over the sprite's drawn size.</summary>
+	[Fact]
+	public void ScaledSpriteElementIsHitOverItsDrawnSize()
+	{
+		_NewWorldWithScene();
+		GameObject frame = new GameObject("frame");
+		frame.transform.localScale = new Vector3(2f, 2f, 1f);
+		frame.AddComponent<SpriteRenderer>().sprite = Sprite.Create(new Texture2D(100, 100, TextureFormat.ARGB32, false), new Rect(0f, 0f, 100f, 100f), Vector2.one * 0.5f, 1f);
+		UILib.AddUIElement(frame.transform);
+		Assert.True(UILib.WillHitUIElement(new Vector2(730f, 400f)));
+		Assert.False(UILib.WillHitUIElement(new Vector2(790f, 400f)));
+	}
+
+	[Fact]
+	public void MirroredElementStaysHitAfterItsColliderIsUpdated()
+	{
+		_NewWorldWithScene();
+		GameObject obj = _Boxed("mirrored", 100f);
+		obj.transform.localScale = new Vector3(-1f, 1f, 1f);
+		PRIRORA.UI.UIElement element = new PRIRORA.UI.UIElement(obj.transform);
+		element.UpdateCollider();
+		Assert.True(element.IsHit(Vector2.zero));
+		element.UpdateCollider(Vector2.zero, new Vector2(50f, 50f));
+		Assert.True(element.IsHit(Vector2.zero));
+	}
+
+	[Fact]
+	public void ScrollHandleWithoutAListTakesATouch()
+	{
+		_NewWorldWithScene();
+		PRIRORA.UI.UIScrollerButton handle = new PRIRORA.UI.UIScrollerButton(_Boxed("scroller", 100f).transform, 0f, -412.2f, null);
+		_Touch(TouchPhase.Began, 640f, 400f);
+		Assert.Null(Record.Exception(() => handle.Update(0.1f)));
+	}
+
+	/// <summary>The sales list's root sits under MIDDLE_CENTER, away from the world origin.</summary>
+	[Fact]
+	public void ListUnderAMovedParentFollowsADrag()
+	{
+		_NewWorldWithScene();
+		Transform root = _Boxed("Scroll Root", 200f).transform;
+		root.parent = new GameObject("MIDDLE_CENTER").transform;
+		root.parent.position = new Vector3(0f, 200f, 0f);
+		UILib.AddScroller(root, _Rows(7), PRIRORA.UI.UIScroller.ScrollTypes.TOP_TO_BOTTOM);
+		_Touch(TouchPhase.Began, 640f, 600f);
+		_Touch(TouchPhase.Moved, 640f, 500f);
+		Assert.Equal(100f, root.position.y);
+	}
+
+	[Fact]
+	public void ItemSpacingKeepsTheListsStartBound()
+	{
+		_NewWorldWithScene();
+		Transform root = _Boxed("Scroll Root", 200f).transform;
+		root.localPosition = new Vector3(0f, 100f, 0f);
+		PRIRORA.UI.UIScroller list = UILib.AddScroller(root, _Rows(7), PRIRORA.UI.UIScroller.ScrollTypes.TOP_TO_BOTTOM);
+		list.ItemSpacing = 116f;
+		list.PositionPercentage = 0f;
+		Assert.Equal(100f, root.localPosition.y);
 	}
 
 	/// <summary>

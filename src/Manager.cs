@@ -48,11 +48,13 @@ public class Manager
 		if(child == null)
 			return;
 
+		// A child already under a parent leaves that parent's list first, so it is in one list only.
+		if(child.m_parent != null)
+			child.m_parent.RemoveChild(child);
+
 		if(m_children == null)
 			m_children = new List<Manager>();
 
-		// A child already under another parent is not removed from that parent's list, so it can
-		// end up in two lists.
 		child.m_parent = this;
 		m_children.Add(child);
 	}
@@ -90,12 +92,12 @@ public class Manager
 		if(m_children == null)
 			return;
 
-		// The count is read once, so children added during this pass wait until the next frame. A
-		// child removed here can push the index past the end.
-		int count = m_children.Count;
-		for(int i = 0; i < count; ++i)
-			if(m_children != null && m_children[i] != null)
-				m_children[i].Update(dt);
+		// The pass walks a copy, so children added during it wait until the next frame, and a child
+		// removed here (or this manager disposed) is skipped without shifting the others.
+		Manager[] children = m_children.ToArray();
+		for(int i = 0; i < children.Length; ++i)
+			if(children[i].m_parent == this)
+				children[i].Update(dt);
 	}
 
 	/// <summary>

@@ -27,7 +27,8 @@ public class ResourceLoader : Manager
 			return;
 		}
 		
-		if (!s_resourceManagerDictionary.ContainsKey(pack)) {
+		// A pack already queued is not queued again.
+		if (!s_resourceManagerDictionary.ContainsKey(pack) && !s_resourceManagerLoadingList.Exists(delegate(ResourceManager r) { return r.GetResourcePack() == pack; })) {
 			rsrc = _GetManagerFromPack(pack);
 			if (rsrc != null && !s_resourceManagerLoadingList.Contains(rsrc)) {
 				s_resourceManagerLoadingList.Add(rsrc);
@@ -70,20 +71,19 @@ public class ResourceLoader : Manager
 	
 	private void _UpdateResourceLoading(float dt) {
 		if (s_resourceManagerLoadingList != null && s_resourceManagerDictionary != null) {
-			m_loadedNum = 0;
 			// Only the first pack in the list advances each frame, because of the break. Progress
-			// is (index + that pack's fraction) / count. For example, with 3 packs and the head
-			// pack at 0.5, progress is 0.5 / 3, about 0.17.
+			// is (packs done + that pack's fraction) / all packs of this load. For example, with 3
+			// packs, one done and the head pack at 0.5, progress is 1.5 / 3.
 			for (int i = 0; i < s_resourceManagerLoadingList.Count; i++) {
 				ResourceManager rsrc = s_resourceManagerLoadingList[i];
 				if (rsrc != null) {
 					rsrc.Update(dt);
-					s_percentageLoaded = ((float)i + rsrc.LoadingPercentage) / (float)s_resourceManagerLoadingList.Count;
+					s_percentageLoaded = ((float)m_loadedNum + rsrc.LoadingPercentage) / (float)(m_loadedNum + s_resourceManagerLoadingList.Count);
 					if (rsrc.IsInitialized) {
 						if (i + 1 == s_resourceManagerLoadingList.Count) {
 							s_percentageLoaded = 1f;
 						}
-						m_loadedNum += (int)rsrc.Phase;
+						++m_loadedNum;
 						s_resourceManagerDictionary.Add(rsrc.GetResourcePack(), rsrc);
 						// Decrementing i keeps the index in step after the removal. The break then
 						// ends this frame's pass.
@@ -95,6 +95,7 @@ public class ResourceLoader : Manager
 			
 			if (m_isLoading && s_resourceManagerLoadingList.Count == 0) {
 				m_isLoading = false;
+				m_loadedNum = 0;
 			}
 		}
 		
@@ -210,9 +211,10 @@ public class ResourceLoader : Manager
 				obj.transform.parent = parent;
 			}
 			
-			// This line runs last, so it overrides the scale applied above, and it applies even
-			// when willUseAspectScale is false.
-			obj.transform.localScale = Main.Instance.AspectScale * 0.91f;
+			// Runs last, so the scale holds under the new parent.
+			if ( willUseAspectScale ) {
+				obj.transform.localScale = Main.Instance.AspectScale * 0.91f;
+			}
 		}
 		
 		return obj;

@@ -61,8 +61,11 @@ public class Scene : Manager
     protected sealed override void _Dispose ()
     {
         UtilityLib.SafeDestroy(m_root);
-        // The UI manager is not disposed here. The root is destroyed before subclass cleanup runs.
-        m_animManager.Dispose();
+        // The UI manager is not disposed here: it is a child, so Manager.Dispose disposes it after
+        // this. The root is destroyed before subclass cleanup runs. A scene left while it still
+        // loads was never initialized and has no animation manager.
+        if (m_animManager != null)
+            m_animManager.Dispose();
         _DisposeScene();
     }
 

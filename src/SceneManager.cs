@@ -236,11 +236,17 @@ public class SceneManager : Manager
             return;
         }
         
-        // The child is disposed before it is detached, then the parent resumes. m_currState is not
-        // reset, so a parent that was still loading keeps its state.
+        // The child is disposed before it is detached, then the parent resumes. A child left while
+        // still loading takes its loading screen with it and hands back an already initialized
+        // parent, which only waits to run again.
         m_currScene.Dispose();
         parentScene.RemoveChild(m_currScene);
         m_currScene = parentScene;
+        if (m_currState == State.LOADING)
+        {
+            TransitionAnimationManager.CloseLoadingScreen();
+            m_currState = State.INITIALIZING;
+        }
         
         m_currScene.Unpause();
         

@@ -71,7 +71,7 @@ public static class UtilityLib
 
         // The scene change runs in the callback given to StartTransition, not here. Until then the
         // old scene stays in place with its UI hidden.
-        TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_IN,
+        TransitionAnimationManager.StartTransition(type,
             delegate
             {
                 SceneManager.Instance.ReplaceCurrentScene<T>();
@@ -89,7 +89,7 @@ public static class UtilityLib
         SceneManager.Instance.CurrentScene.UIManager.IsActive = false;
 
         // As above, the child scene is set only from inside the transition callback.
-        TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_IN,
+        TransitionAnimationManager.StartTransition(type,
             delegate
             {
                 SceneManager.Instance.SetCurrentSceneChild<T>();
@@ -225,14 +225,14 @@ public static class UtilityLib
     public static string AddCommaToInt(int score)
     {
         // Digits are copied from the right, with a comma prepended after every third digit unless
-        // that digit was the leftmost. For example, 1234567 gives "1,234,567" and 123456 gives
-        // "123,456".
+        // that digit was the leftmost or only a minus sign is left of it. For example, 1234567 gives
+        // "1,234,567" and -123456 gives "-123,456".
         string scoreStr = score.ToString();
         string commaScore = string.Empty;
         for (int i = 0; i < scoreStr.Length; i++)
         {
             commaScore = scoreStr[scoreStr.Length - i - 1] + commaScore;
-            if ((i + 1) % 3 == 0 && i != (scoreStr.Length - 1))
+            if ((i + 1) % 3 == 0 && i != (scoreStr.Length - 1) && scoreStr[scoreStr.Length - i - 2] != '-')
             {
                 commaScore = "," + commaScore;
             }

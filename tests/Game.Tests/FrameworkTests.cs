@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using PRIRORA.Animation;
 using PRIRORA.Resource;
 using UnityEngine;
@@ -23,7 +24,26 @@ public class FrameworkTests
 	/// <summary>A screen that is ready at once.</summary>
 	private class TestScene : Scene
 	{
+		public int Initializations;
+
+		protected override void _InitializeScene(params object[] param) { Initializations++; }
 		protected override bool _HasInitializeScene() { return true; }
+	}
+
+	/// <summary>A manager that counts its updates and pauses, and may leave its parent on update.</summary>
+	private class Counter : Manager
+	{
+		public int Updates, Pauses;
+		public bool LeavesOnUpdate;
+
+		protected override void _Update(float dt)
+		{
+			Updates++;
+			if (LeavesOnUpdate)
+				RemoveParent();
+		}
+
+		protected override void _Pause() { Pauses++; }
 	}
 
 	private static Ticker _NewWorld()
@@ -36,7 +56,7 @@ public class FrameworkTests
 	}
 
 	/// <summary>A world whose current scene is a TestScene, as SceneManager pushes it.</summary>
-	private static void _NewWorldWithScene()
+	private static Ticker _NewWorldWithScene()
 	{
 		Ticker ticker = _NewWorld();
 		GameObject uiCamera = new GameObject("UICamera");
@@ -45,6 +65,7 @@ public class FrameworkTests
 		_CreateManager<SceneManager>(ticker.Root);
 		SceneManager.Instance.SetCurrentSceneChild<TestScene>();
 		Player.Frame(0.1f);
+		return ticker;
 	}
 
 	/// <summary>As UtilityLib.CreateManager does it.</summary>
@@ -168,5 +189,103 @@ public class FrameworkTests
 		for (SVGAssetID id = SVGAssetID.MAIN_START + 1; id < SVGAssetID.MAIN_END; ++id)
 			Assert.NotNull(main.GetResource(id));
 		Assert.NotNull(new TitleResourceManager().GetResource(PrefabID.TitleRoot));
+	}
+
+	/// <summary>A child leaves its parent during the parent's pass over its children, as a scene's exit does.</summary>
+	[Fact]
+	public void AChildLeavingDuringTheUpdatePassSkipsNoSibling()
+	{
+		Manager parent = new Manager();
+		Counter leaving = new Counter { LeavesOnUpdate = true };
+		Counter next = new Counter();
+		leaving.SetParent(parent);
+		next.SetParent(parent);
+
+		parent.Update(0.1f);
+		Assert.Equal(1, next.Updates);
+	}
+
+	[Fact]
+	public void AManagerGivenANewParentLeavesItsOldOne()
+	{
+		Manager oldParent = new Manager();
+		Manager newParent = new Manager();
+		Counter child = new Counter();
+		child.SetParent(oldParent);
+		child.SetParent(newParent);
+
+		oldParent.Pause();
+		newParent.Pause();
+		Assert.Equal(1, child.Pauses);
+	}
+
+	/// <summary>
+	/// A screen left while its resources still load hands back a parent that is already set up.
+	/// </summary>
+	[Fact]
+	public void LeavingAScreenWhileItLoadsDoesNotSetUpItsParentAgain()
+	{
+		Ticker ticker = _NewWorldWithScene();
+		_CreateManager<ResourceLoader>(ticker.Root);
+		TestScene parent = (TestScene)SceneManager.Instance.CurrentScene;
+
+		ResourceLoader.LoadResourcePack(ResourcePack.Title);
+		SceneManager.Instance.SetCurrentSceneChild<TestScene>(1);
+		SceneManager.Instance.ExitCurrentScene();
+		_Run(2f);
+		Assert.True(ResourceLoader.HasFinishedLoading);
+		Assert.Equal(1, parent.Initializations);
+		Assert.False(Player.Roots.First(obj => obj.name == "LoadingScreen").activeSelf);
+	}
+
+	[Fact]
+	public void SceneChangeHelpersPlayTheTransitionAskedFor()
+	{
+		_NewWorldWithScene();
+		UtilityLib.SetCurrentSceneChildWithTransition<TestScene>(TransitionAnimationManager.TransitionTypes.BLACK_FADE_OUT);
+		Assert.Equal(TransitionAnimationManager.TransitionTypes.BLACK_FADE_OUT, TransitionAnimationManager.PreviousAnimation);
+
+		UtilityLib.ReplaceCurrentSceneTransition<TestScene>(TransitionAnimationManager.TransitionTypes.BLACK_FADE_OUT);
+		Assert.Equal(TransitionAnimationManager.TransitionTypes.BLACK_FADE_OUT, TransitionAnimationManager.PreviousAnimation);
+	}
+
+	/// <summary>A pack preloads every asset kind it names, not only its prefabs.</summary>
+	[Fact]
+	public void APackPreloadsItsSpritesAndSVGsToo()
+	{
+		_NewWorld();
+		ItemResourceManager items = new ItemResourceManager();
+		items.Initialize();
+		for (int frame = 0; frame < 100 && !items.IsInitialized; ++frame)
+		{
+			items.Update(0.1f);
+			Player.Frame(0.1f);
+		}
+		Assert.True(items.IsInitialized);
+		Assert.Equal(1f, items.LoadingPercentage);
+	}
+
+	[Fact]
+	public void APackAskedForTwiceWhileLoadingLoadsOnce()
+	{
+		Ticker ticker = _NewWorld();
+		_CreateManager<ResourceLoader>(ticker.Root);
+		ResourceLoader.LoadResourcePack(ResourcePack.Game);
+		ResourceLoader.LoadResourcePack(ResourcePack.Game);
+		_Run(3f);
+		Assert.True(ResourceLoader.HasFinishedLoading);
+		Assert.True(ResourceLoader.IsResourcePackInDictionary(ResourcePack.Game));
+	}
+
+	/// <summary>A prefab asked for without the aspect scale keeps its own scale.</summary>
+	[Fact]
+	public void APrefabWithoutTheAspectScaleKeepsItsScale()
+	{
+		Ticker ticker = _NewWorldWithScene();
+		_CreateManager<ResourceLoader>(ticker.Root);
+		// Main gives the aspect scale; disabled, it does not start the game.
+		new GameObject("Main").AddComponent<Main>().enabled = false;
+
+		Assert.Equal(Vector3.one, ResourceLoader.GetResource(PrefabID.GameRoot, false).transform.localScale);
 	}
 }

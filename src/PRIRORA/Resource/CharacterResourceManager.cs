@@ -64,7 +64,7 @@ namespace PRIRORA.Resource
             m_startSpriteID = SpriteID.CHAR_START;
             m_endSpriteID = SpriteID.CHAR_END;
 
-            // Caches start empty and fill only as assets are requested.
+            // Caches start empty and fill as the pack preloads.
             m_prefabDictionary = new Dictionary<PrefabID, GameObject>();
             m_spriteDictionary = new Dictionary<SpriteID, Sprite>();
             m_spritesheetDictionary = new Dictionary<SpritesheetID, Sprite[]>();
@@ -284,9 +284,9 @@ namespace PRIRORA.Resource
         }
 
         /// <summary>
-        /// Empties and releases the prefab, sprite and spritesheet caches. Dropping the references
-        /// lets loaded assets become eligible for unloading. The null checks make a second call do
-        /// nothing.
+        /// Empties and releases the prefab, sprite, spritesheet and SVG caches. Dropping the
+        /// references lets loaded assets become eligible for unloading. The null checks make a second
+        /// call do nothing.
         /// </summary>
         protected override void _Destroy()
         {
@@ -306,6 +306,12 @@ namespace PRIRORA.Resource
             {
                 m_spritesheetDictionary.Clear();
                 m_spritesheetDictionary = null;
+            }
+
+            if (m_svgAssetDictionary != null)
+            {
+                m_svgAssetDictionary.Clear();
+                m_svgAssetDictionary = null;
             }
         }
     }

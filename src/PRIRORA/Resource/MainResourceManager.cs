@@ -5,8 +5,7 @@ namespace PRIRORA.Resource
 {
 	/// <summary>
 	/// Resource pack shared by every screen: the root prefab of each popup scene, the analytics
-	/// prefab, the splash sprite sheet and the common button, icon and frame SVGs. Only the prefabs
-	/// are preloaded; the SVGs are loaded on first use through their paths.
+	/// prefab, the splash sprite sheet and the common button, icon and frame SVGs, all preloaded.
 	/// </summary>
 	public class MainResourceManager : ResourceManager
 	{

@@ -21,9 +21,8 @@ namespace PRIRORA.Resource
         public enum LoadPhase
         {
             /// <summary>
-            /// The order of the members is not the load order. The chain in Update is PREFAB, then
-            /// DONE; the SPRITE to SPRITESHEET to MATERIAL to SVGASSET chain is only reached if
-            /// _StartSpriteLoad is called.
+            /// The order of the members is not the load order. The chain in Update is PREFAB,
+            /// SPRITE, SPRITESHEET, MATERIAL, SVGASSET, then DONE.
             /// </summary>
             NONE = 0,
             
@@ -345,8 +344,7 @@ namespace PRIRORA.Resource
                     {
                         switch (m_loadPhase)
                         {
-                            // Reaching DONE here skips every phase after PREFAB.
-                            case LoadPhase.PREFAB:      m_loadPhase = LoadPhase.DONE; break;
+                            case LoadPhase.PREFAB:      _StartSpriteLoad();           break;
                             case LoadPhase.SPRITE:      _StartSpritesheetLoad();      break;
                             case LoadPhase.SPRITESHEET: _StartMaterialLoad();         break;
                             case LoadPhase.MATERIAL:    _StartSVGAssetLoad();         break;

@@ -354,6 +354,7 @@ public class Main : MonoBehaviour
 		if (www.error == null) {
 			GameParam.IsInternetAvailable = true;
 		}
+		www.Dispose();
 		
 		GameParam.IsCheckingInternet = false;
 	}

@@ -50,6 +50,9 @@ public class NotificationManager : Manager
 	protected override void _Dispose () 
 	{
 		s_instance = null;
+		if (m_notifPluginAndroidObject != null) { m_notifPluginAndroidObject.Dispose(); m_notifPluginAndroidObject = null; }
+		if (m_toastPluginAndroidObject != null) { m_toastPluginAndroidObject.Dispose(); m_toastPluginAndroidObject = null; }
+		if (m_unityPlayerContext != null) { m_unityPlayerContext.Dispose(); m_unityPlayerContext = null; }
 	}
 
 	public void ShowToast(string message)

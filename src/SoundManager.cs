@@ -67,6 +67,7 @@ public class SoundManager : Manager {
 		AudioSource source_a = source.GetComponent<AudioSource>();
 		if (source_a == null) {
 			Debug.Log("BGM prefab: " + id.ToString() + " has no AudioSource");
+			GameObject.Destroy(source);
 			return null;
 		}
 		bgm = new SoundObject(source_a);
@@ -106,6 +107,7 @@ public class SoundManager : Manager {
 		AudioSource source_a = source.GetComponent<AudioSource>();
 		if (source_a == null) {
 			Debug.Log("SFX prefab: " + id.ToString() + " has no AudioSource");
+			GameObject.Destroy(source);
 			return null;
 		}
 		SoundObject sfx = new SoundObject(source_a);
@@ -279,12 +281,12 @@ public class SoundManager : Manager {
 		// Disposes finished SFX and drops them from the list.
 		for (int i = 0; i < m_sfxList.Count; ++i) {
 			if (m_sfxList[i] == null) {
-				m_sfxList.RemoveAt(i);
+				m_sfxList.RemoveAt(i--);
 				continue;
 			}
 			if (m_sfxList[i].IsStopped) {
 				m_sfxList[i].Dispose();
-				m_sfxList.RemoveAt(i);
+				m_sfxList.RemoveAt(i--);
 				continue;
 			}
 		}

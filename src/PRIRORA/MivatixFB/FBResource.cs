@@ -20,9 +20,13 @@ namespace PRIRORA.MivatixFB
 		
 		public void ProcessRequest()
 		{
-			// An empty URL never starts a download, so the resource stays in the loader's active
-			// list.
+			// An empty URL has nothing to download, so the resource fails and leaves the loader.
 			if(!string.IsNullOrEmpty(m_urlString)) _Request();
+			else
+			{
+				m_state = WWWState.ERROR;
+				if(FBResourceLoader.Instance != null) FBResourceLoader.Instance.RemoveResource(this);
+			}
 		}
 		
 		public void Update()

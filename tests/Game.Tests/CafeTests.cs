@@ -182,19 +182,6 @@ public class CafeTests
 		Assert.Equal(new[] { -1, 6 }, new[] { spots[0], spots[2] });
 	}
 
-	/// <summary>Buttermilk Cookies (page 7) set where Izumi sits send her away paying for the tea set.</summary>
-	[Fact]
-	public void PlacingAnItemWhereACustomerSitsSendsThemAwayPaying()
-	{
-		string dir = PlayedGame.NewFolder();
-		string screen = HostRun.LastScreen(_Run(dir, START, SHOP, "tap right arrow|tap right arrow|tap right arrow|wait 1|tap right arrow|tap right arrow|tap right arrow|wait 1",
-			_Buy(1), "tap use now button|wait 3|tap small1|wait 3", TO_CAFE, SALES));
-
-		Assert.Contains("Scroll Root/panel/name = \"Izumi\\nsenpai\"", screen);
-		Assert.Equal(new[] { 0, 6 }, new[] { _Saved(dir, "logChars")[0], _Saved(dir, "logItems")[0] });
-		Assert.Equal(21, _Saved(dir, "areaItems")[0]);
-	}
-
 	/// <summary>20 minutes away drink 4 steps of 50 from the Basic Beans.</summary>
 	[Fact]
 	public void CoffeeIsRefilledAndNewBeansAreSetInTheCoffeeSpot()

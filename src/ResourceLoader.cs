@@ -30,7 +30,7 @@ public class ResourceLoader : Manager
 		// A pack already queued is not queued again.
 		if (!s_resourceManagerDictionary.ContainsKey(pack) && !s_resourceManagerLoadingList.Exists(delegate(ResourceManager r) { return r.GetResourcePack() == pack; })) {
 			rsrc = _GetManagerFromPack(pack);
-			if (rsrc != null && !s_resourceManagerLoadingList.Contains(rsrc)) {
+			if (rsrc != null) {
 				s_resourceManagerLoadingList.Add(rsrc);
 			}
 		}

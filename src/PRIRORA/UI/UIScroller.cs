@@ -176,11 +176,11 @@ namespace PRIRORA.UI
         {
             m_isFromAutoCenter = false;
             TapHandler.Touch touch = TapHandler.GetTouch(0);
-            float xPos = 0;
+            float touchPos = 0;
             if (m_scrollType == ScrollTypes.LEFT_TO_RIGHT || m_scrollType == ScrollTypes.RIGHT_TO_LEFT)
-                xPos = touch.position.x - 0.5f * Screen.width;
+                touchPos = touch.position.x - 0.5f * Screen.width;
             else if (m_scrollType == ScrollTypes.BOTTOM_TO_TOP || m_scrollType == ScrollTypes.TOP_TO_BOTTOM)
-                xPos = touch.position.y - 0.5f * Screen.height;
+                touchPos = touch.position.y - 0.5f * Screen.height;
             if (touch.phase == TouchPhase.Began)
             {
                 //revert back to default..
@@ -197,7 +197,7 @@ namespace PRIRORA.UI
                     return;
                 }
                 this.transform.localPosition = pos;
-                m_basisTouchPos = xPos;
+                m_basisTouchPos = touchPos;
                 m_initScreenPos = touch.position;
                 if (m_scrollType == ScrollTypes.LEFT_TO_RIGHT || m_scrollType == ScrollTypes.RIGHT_TO_LEFT)
                     m_initScrollPos = m_scrollRoot.position.x;
@@ -219,13 +219,13 @@ namespace PRIRORA.UI
                     if (m_scrollType == ScrollTypes.LEFT_TO_RIGHT || m_scrollType == ScrollTypes.RIGHT_TO_LEFT)
                     {
                         //basis 
-                        msLoc += xPos - (m_initScreenPos.x - 0.5f * Screen.width);
+                        msLoc += touchPos - (m_initScreenPos.x - 0.5f * Screen.width);
                         m_diffTotal += Mathf.Abs(msPos.x - msLoc);
                         msPos.x = msLoc;
                     }
                     else if (m_scrollType == ScrollTypes.BOTTOM_TO_TOP || m_scrollType == ScrollTypes.TOP_TO_BOTTOM)
                     {
-                        msLoc += xPos - (m_initScreenPos.y - 0.5f * Screen.height);
+                        msLoc += touchPos - (m_initScreenPos.y - 0.5f * Screen.height);
                         m_diffTotal += Mathf.Abs(msPos.y - msLoc);
                         msPos.y = msLoc;
                     }
@@ -239,11 +239,11 @@ namespace PRIRORA.UI
                     {
                         return;
                     }
-                    m_basisTouchPos = xPos;
+                    m_basisTouchPos = touchPos;
                 }
                 // Velocity eases toward the finger's change since the last basis, which gives
                 // inertia after release.
-                m_velocity = Mathf.Lerp(m_velocity, xPos - m_basisTouchPos, dt * SCROLL_SPEED);
+                m_velocity = Mathf.Lerp(m_velocity, touchPos - m_basisTouchPos, dt * SCROLL_SPEED);
                 _MoveScroller();
             }
         }

@@ -62,13 +62,13 @@ public class Main : MonoBehaviour
 	
 
 	/// <summary>
-	/// Despite its name, focusStatus is true when the app goes into the background. In that case it
+	/// pauseStatus is true when the app goes into the background. In that case it
 	/// saves, schedules a reminder and stops the music.
 	/// </summary>
-	private void OnApplicationPause(bool focusStatus)
+	private void OnApplicationPause(bool pauseStatus)
 	{
 		if (DataManager.Instance != null && m_state == State.RUNNING) {
-			if (focusStatus) {
+			if (pauseStatus) {
 				if (!hasSaved) {
 					hasSaved = true;
 					hasLoaded = false;

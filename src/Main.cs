@@ -128,8 +128,7 @@ public class Main : MonoBehaviour
 						
 						// Scene changes
 						for (int i = 0; i < 100; i++) {
-							Scene scene = SceneManager.Instance.CurrentScene;
-							if (scene is GameScene) {
+							if (SceneManager.Instance.CurrentScene is GameScene) {
 								break;
 							}
 							SceneManager.Instance.ExitCurrentScene();
@@ -193,8 +192,7 @@ public class Main : MonoBehaviour
 						
 						// Scene changes
 						for (int i = 0; i < 100; i++) {
-							Scene scene = SceneManager.Instance.CurrentScene;
-							if (scene is GameScene) {
+							if (SceneManager.Instance.CurrentScene is GameScene) {
 								break;
 							}
 							SceneManager.Instance.ExitCurrentScene();

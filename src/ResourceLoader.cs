@@ -12,7 +12,7 @@ public class ResourceLoader : Manager
 	// Variables
 	private static List<ResourceManager> s_resourceManagerLoadingList;
 	private static float s_percentageLoaded = 0f;
-	private static bool m_isLoading;
+	private static bool s_isLoading;
 	
 	private bool m_isInitialized;
 	
@@ -37,7 +37,7 @@ public class ResourceLoader : Manager
 		
 		// The loading flag is raised only for a pack that is not yet initialized.
 		if (rsrc != null) {
-			m_isLoading |= !rsrc.IsInitialized;
+			s_isLoading |= !rsrc.IsInitialized;
 			rsrc.Initialize();
 		} 
 	}
@@ -78,12 +78,12 @@ public class ResourceLoader : Manager
 				ResourceManager rsrc = s_resourceManagerLoadingList[i];
 				if (rsrc != null) {
 					rsrc.Update(dt);
-					s_percentageLoaded = ((float)m_loadedNum + rsrc.LoadingPercentage) / (float)(m_loadedNum + s_resourceManagerLoadingList.Count);
+					s_percentageLoaded = ((float)s_loadedNum + rsrc.LoadingPercentage) / (float)(s_loadedNum + s_resourceManagerLoadingList.Count);
 					if (rsrc.IsInitialized) {
 						if (i + 1 == s_resourceManagerLoadingList.Count) {
 							s_percentageLoaded = 1f;
 						}
-						++m_loadedNum;
+						++s_loadedNum;
 						s_resourceManagerDictionary.Add(rsrc.GetResourcePack(), rsrc);
 						// Decrementing i keeps the index in step after the removal. The break then
 						// ends this frame's pass.
@@ -93,19 +93,19 @@ public class ResourceLoader : Manager
 				}
 			}
 			
-			if (m_isLoading && s_resourceManagerLoadingList.Count == 0) {
-				m_isLoading = false;
-				m_loadedNum = 0;
+			if (s_isLoading && s_resourceManagerLoadingList.Count == 0) {
+				s_isLoading = false;
+				s_loadedNum = 0;
 			}
 		}
 		
 	}
 	
-	public static bool HasFinishedLoading { get { return m_isLoading == false; } }
-	public static float LoadingPercentageComplete { get { return ( m_isLoading == false 
+	public static bool HasFinishedLoading { get { return s_isLoading == false; } }
+	public static float LoadingPercentageComplete { get { return ( s_isLoading == false 
 		|| s_resourceManagerLoadingList == null 
 		|| s_resourceManagerDictionary == null || s_resourceManagerLoadingList.Count == 0 ) ? 1f : s_percentageLoaded; } }
-	private static int m_loadedNum = 0;
+	private static int s_loadedNum = 0;
 	
 	
 	// Resource Pack Searching

@@ -111,31 +111,31 @@ public class ResourceLoader : Manager
 	// Resource Pack Searching
 	private static ResourcePack _GetResourcePack(PrefabID id) {
 		int id_int = (int)id;
-		if ( ( id_int > 0 ) && ( id_int < 15 ) ) { return ResourcePack.Main; }
-		if ( ( id_int > 22 ) && ( id_int < 30 ) ) { return ResourcePack.Game; }
-		if ( ( id_int > 19 ) && ( id_int < 21 ) ) { return ResourcePack.Options; }
-		if ( ( id_int > 16 ) && ( id_int < 18 ) ) { return ResourcePack.Title; }
-		if ( ( id_int > 31 ) && ( id_int < 52 ) ) { return ResourcePack.Character; }
-		if ( ( id_int > 53 ) && ( id_int < 54 ) ) { return ResourcePack.Item; }
+		if ( ( id_int > (int)PrefabID.MAIN_START ) && ( id_int < (int)PrefabID.MAIN_END ) ) { return ResourcePack.Main; }
+		if ( ( id_int > (int)PrefabID.GAME_START ) && ( id_int < (int)PrefabID.GAME_END ) ) { return ResourcePack.Game; }
+		if ( ( id_int > (int)PrefabID.OPTIONS_START ) && ( id_int < (int)PrefabID.OPTIONS_END ) ) { return ResourcePack.Options; }
+		if ( ( id_int > (int)PrefabID.TITLE_START ) && ( id_int < (int)PrefabID.TITLE_END ) ) { return ResourcePack.Title; }
+		if ( ( id_int > (int)PrefabID.CHAR_START ) && ( id_int < (int)PrefabID.CHAR_END ) ) { return ResourcePack.Character; }
+		if ( ( id_int > (int)PrefabID.ITEM_START ) && ( id_int < (int)PrefabID.ITEM_END ) ) { return ResourcePack.Item; }
 		
 		return ResourcePack.Size;
 	}
 	
 	private static ResourcePack _GetResourcePack(SpriteID id) {
 		int id_int = (int)id;
-		if ( ( id_int > 0 ) && ( id_int < 1 ) ) { return ResourcePack.Main; }
-		if ( ( id_int > 6 ) && ( id_int < 12 ) ) { return ResourcePack.Game; }
-		if ( ( id_int > 4 ) && ( id_int < 5 ) ) { return ResourcePack.Options; }
-		if ( ( id_int > 2 ) && ( id_int < 3 ) ) { return ResourcePack.Title; }
-		if ( ( id_int > 13 ) && ( id_int < 17 ) ) { return ResourcePack.Item; }
-		if ( ( id_int > 18 ) && ( id_int < 44 ) ) { return ResourcePack.Character; }
+		if ( ( id_int > (int)SpriteID.MAIN_START ) && ( id_int < (int)SpriteID.MAIN_END ) ) { return ResourcePack.Main; }
+		if ( ( id_int > (int)SpriteID.GAME_START ) && ( id_int < (int)SpriteID.GAME_END ) ) { return ResourcePack.Game; }
+		if ( ( id_int > (int)SpriteID.OPTIONS_START ) && ( id_int < (int)SpriteID.OPTIONS_END ) ) { return ResourcePack.Options; }
+		if ( ( id_int > (int)SpriteID.TITLE_START ) && ( id_int < (int)SpriteID.TITLE_END ) ) { return ResourcePack.Title; }
+		if ( ( id_int > (int)SpriteID.ITEM_START ) && ( id_int < (int)SpriteID.ITEM_END ) ) { return ResourcePack.Item; }
+		if ( ( id_int > (int)SpriteID.CHAR_START ) && ( id_int < (int)SpriteID.CHAR_END ) ) { return ResourcePack.Character; }
 		
 		return ResourcePack.Size;
 	}
 	
 	private static ResourcePack _GetResourcePack(SpritesheetID id) {
 		int id_int = (int)id;
-		if ( ( id_int > 0 ) && ( id_int < 2 ) ) { return ResourcePack.Main; }
+		if ( ( id_int > (int)SpritesheetID.MAIN_START ) && ( id_int < (int)SpritesheetID.MAIN_END ) ) { return ResourcePack.Main; }
 		
 		return ResourcePack.Size;
 	}
@@ -147,9 +147,9 @@ public class ResourceLoader : Manager
 	
 	private static ResourcePack _GetResourcePack(SVGAssetID id) {
 		int id_int = (int)id;
-		if ( ( id_int > 0 ) && ( id_int < 32 ) ) { return ResourcePack.Main; }
-		if ( ( id_int > 33 ) && ( id_int < 77 ) ) { return ResourcePack.Character; }
-		if ( ( id_int > 78 ) && ( id_int < 145 ) ) { return ResourcePack.Item; }
+		if ( ( id_int > (int)SVGAssetID.MAIN_START ) && ( id_int < (int)SVGAssetID.MAIN_END ) ) { return ResourcePack.Main; }
+		if ( ( id_int > (int)SVGAssetID.CHAR_START ) && ( id_int < (int)SVGAssetID.CHAR_END ) ) { return ResourcePack.Character; }
+		if ( ( id_int > (int)SVGAssetID.ITEM_START ) && ( id_int < (int)SVGAssetID.ITEM_END ) ) { return ResourcePack.Item; }
 		
 		return ResourcePack.Size;
 	}

@@ -207,8 +207,7 @@ public class ResourceLoader : Manager
 			if ( SceneManager.Instance != null && 
 				SceneManager.Instance.CurrentScene != null && 
 				SceneManager.Instance.CurrentScene.Root != null ) {
-				Transform parent = SceneManager.Instance.CurrentScene.Root.transform;
-				obj.transform.parent = parent;
+				obj.transform.parent = SceneManager.Instance.CurrentScene.Root.transform;
 			}
 			
 			// Runs last, so the scale holds under the new parent.

@@ -113,10 +113,10 @@ public static class UtilityLib
     }
 
     // Safely sets the GameObject active
-    public static void SafeSetActive(this Transform gameObj, bool isActive)
+    public static void SafeSetActive(this Transform trans, bool isActive)
     {
-        if (gameObj != null)
-            SafeSetActive(gameObj.gameObject, isActive);
+        if (trans != null)
+            SafeSetActive(trans.gameObject, isActive);
     }
 
     // Sets the lossy scale of a GameObject using its transform

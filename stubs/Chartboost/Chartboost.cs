@@ -2,7 +2,7 @@
 // AdPlatformID.Chartboost: a local network with no network calls. A rewarded video is cached at
 // once when asked; showing it uses it up, and it "plays" until the next frame, when completion is
 // reported. The banner call prints where the banner would show. The SDK's enums
-// CBStatusBarBehavior, CBClickError and CBLevelType are in src/ChartboostSDK/iAdConstants.cs.
+// CBStatusBarBehavior, CBClickError and CBLevelType are in src/ChartboostSDK/AdConstants.cs.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -243,10 +243,10 @@ namespace PRIRORA.MivatixFB.Invite
 					if(pagingInfo != null) 
 					{
 						bool hasNext = false;
-						object temp2;
-						if(pagingInfo.TryGetValue("next", out temp2))
+						object next;
+						if(pagingInfo.TryGetValue("next", out next))
 						{
-							string nextString = (string)temp2;
+							string nextString = (string)next;
 							if(!string.IsNullOrEmpty(nextString)) hasNext = true;
 						}
 					

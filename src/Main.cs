@@ -62,13 +62,13 @@ public class Main : MonoBehaviour
 	
 
 	/// <summary>
-	/// Despite its name, focusStatus is true when the app goes into the background. In that case it
+	/// pauseStatus is true when the app goes into the background. In that case it
 	/// saves, schedules a reminder and stops the music.
 	/// </summary>
-	private void OnApplicationPause(bool focusStatus)
+	private void OnApplicationPause(bool pauseStatus)
 	{
 		if (DataManager.Instance != null && m_state == State.RUNNING) {
-			if (focusStatus) {
+			if (pauseStatus) {
 				if (!hasSaved) {
 					hasSaved = true;
 					hasLoaded = false;
@@ -128,8 +128,7 @@ public class Main : MonoBehaviour
 						
 						// Scene changes
 						for (int i = 0; i < 100; i++) {
-							Scene scene = SceneManager.Instance.CurrentScene;
-							if (scene is GameScene) {
+							if (SceneManager.Instance.CurrentScene is GameScene) {
 								break;
 							}
 							SceneManager.Instance.ExitCurrentScene();
@@ -193,8 +192,7 @@ public class Main : MonoBehaviour
 						
 						// Scene changes
 						for (int i = 0; i < 100; i++) {
-							Scene scene = SceneManager.Instance.CurrentScene;
-							if (scene is GameScene) {
+							if (SceneManager.Instance.CurrentScene is GameScene) {
 								break;
 							}
 							SceneManager.Instance.ExitCurrentScene();

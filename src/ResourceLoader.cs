@@ -12,7 +12,7 @@ public class ResourceLoader : Manager
 	// Variables
 	private static List<ResourceManager> s_resourceManagerLoadingList;
 	private static float s_percentageLoaded = 0f;
-	private static bool m_isLoading;
+	private static bool s_isLoading;
 	
 	private bool m_isInitialized;
 	
@@ -37,7 +37,7 @@ public class ResourceLoader : Manager
 		
 		// The loading flag is raised only for a pack that is not yet initialized.
 		if (rsrc != null) {
-			m_isLoading |= !rsrc.IsInitialized;
+			s_isLoading |= !rsrc.IsInitialized;
 			rsrc.Initialize();
 		} 
 	}
@@ -78,12 +78,12 @@ public class ResourceLoader : Manager
 				ResourceManager rsrc = s_resourceManagerLoadingList[i];
 				if (rsrc != null) {
 					rsrc.Update(dt);
-					s_percentageLoaded = ((float)m_loadedNum + rsrc.LoadingPercentage) / (float)(m_loadedNum + s_resourceManagerLoadingList.Count);
+					s_percentageLoaded = ((float)s_loadedNum + rsrc.LoadingPercentage) / (float)(s_loadedNum + s_resourceManagerLoadingList.Count);
 					if (rsrc.IsInitialized) {
 						if (i + 1 == s_resourceManagerLoadingList.Count) {
 							s_percentageLoaded = 1f;
 						}
-						++m_loadedNum;
+						++s_loadedNum;
 						s_resourceManagerDictionary.Add(rsrc.GetResourcePack(), rsrc);
 						// Decrementing i keeps the index in step after the removal. The break then
 						// ends this frame's pass.
@@ -93,49 +93,49 @@ public class ResourceLoader : Manager
 				}
 			}
 			
-			if (m_isLoading && s_resourceManagerLoadingList.Count == 0) {
-				m_isLoading = false;
-				m_loadedNum = 0;
+			if (s_isLoading && s_resourceManagerLoadingList.Count == 0) {
+				s_isLoading = false;
+				s_loadedNum = 0;
 			}
 		}
 		
 	}
 	
-	public static bool HasFinishedLoading { get { return m_isLoading == false; } }
-	public static float LoadingPercentageComplete { get { return ( m_isLoading == false 
+	public static bool HasFinishedLoading { get { return s_isLoading == false; } }
+	public static float LoadingPercentageComplete { get { return ( s_isLoading == false 
 		|| s_resourceManagerLoadingList == null 
 		|| s_resourceManagerDictionary == null || s_resourceManagerLoadingList.Count == 0 ) ? 1f : s_percentageLoaded; } }
-	private static int m_loadedNum = 0;
+	private static int s_loadedNum = 0;
 	
 	
 	// Resource Pack Searching
 	private static ResourcePack _GetResourcePack(PrefabID id) {
 		int id_int = (int)id;
-		if ( ( id_int > 0 ) && ( id_int < 15 ) ) { return ResourcePack.Main; }
-		if ( ( id_int > 22 ) && ( id_int < 30 ) ) { return ResourcePack.Game; }
-		if ( ( id_int > 19 ) && ( id_int < 21 ) ) { return ResourcePack.Options; }
-		if ( ( id_int > 16 ) && ( id_int < 18 ) ) { return ResourcePack.Title; }
-		if ( ( id_int > 31 ) && ( id_int < 52 ) ) { return ResourcePack.Character; }
-		if ( ( id_int > 53 ) && ( id_int < 54 ) ) { return ResourcePack.Item; }
+		if ( ( id_int > (int)PrefabID.MAIN_START ) && ( id_int < (int)PrefabID.MAIN_END ) ) { return ResourcePack.Main; }
+		if ( ( id_int > (int)PrefabID.GAME_START ) && ( id_int < (int)PrefabID.GAME_END ) ) { return ResourcePack.Game; }
+		if ( ( id_int > (int)PrefabID.OPTIONS_START ) && ( id_int < (int)PrefabID.OPTIONS_END ) ) { return ResourcePack.Options; }
+		if ( ( id_int > (int)PrefabID.TITLE_START ) && ( id_int < (int)PrefabID.TITLE_END ) ) { return ResourcePack.Title; }
+		if ( ( id_int > (int)PrefabID.CHAR_START ) && ( id_int < (int)PrefabID.CHAR_END ) ) { return ResourcePack.Character; }
+		if ( ( id_int > (int)PrefabID.ITEM_START ) && ( id_int < (int)PrefabID.ITEM_END ) ) { return ResourcePack.Item; }
 		
 		return ResourcePack.Size;
 	}
 	
 	private static ResourcePack _GetResourcePack(SpriteID id) {
 		int id_int = (int)id;
-		if ( ( id_int > 0 ) && ( id_int < 1 ) ) { return ResourcePack.Main; }
-		if ( ( id_int > 6 ) && ( id_int < 12 ) ) { return ResourcePack.Game; }
-		if ( ( id_int > 4 ) && ( id_int < 5 ) ) { return ResourcePack.Options; }
-		if ( ( id_int > 2 ) && ( id_int < 3 ) ) { return ResourcePack.Title; }
-		if ( ( id_int > 13 ) && ( id_int < 17 ) ) { return ResourcePack.Item; }
-		if ( ( id_int > 18 ) && ( id_int < 44 ) ) { return ResourcePack.Character; }
+		if ( ( id_int > (int)SpriteID.MAIN_START ) && ( id_int < (int)SpriteID.MAIN_END ) ) { return ResourcePack.Main; }
+		if ( ( id_int > (int)SpriteID.GAME_START ) && ( id_int < (int)SpriteID.GAME_END ) ) { return ResourcePack.Game; }
+		if ( ( id_int > (int)SpriteID.OPTIONS_START ) && ( id_int < (int)SpriteID.OPTIONS_END ) ) { return ResourcePack.Options; }
+		if ( ( id_int > (int)SpriteID.TITLE_START ) && ( id_int < (int)SpriteID.TITLE_END ) ) { return ResourcePack.Title; }
+		if ( ( id_int > (int)SpriteID.ITEM_START ) && ( id_int < (int)SpriteID.ITEM_END ) ) { return ResourcePack.Item; }
+		if ( ( id_int > (int)SpriteID.CHAR_START ) && ( id_int < (int)SpriteID.CHAR_END ) ) { return ResourcePack.Character; }
 		
 		return ResourcePack.Size;
 	}
 	
 	private static ResourcePack _GetResourcePack(SpritesheetID id) {
 		int id_int = (int)id;
-		if ( ( id_int > 0 ) && ( id_int < 2 ) ) { return ResourcePack.Main; }
+		if ( ( id_int > (int)SpritesheetID.MAIN_START ) && ( id_int < (int)SpritesheetID.MAIN_END ) ) { return ResourcePack.Main; }
 		
 		return ResourcePack.Size;
 	}
@@ -147,9 +147,9 @@ public class ResourceLoader : Manager
 	
 	private static ResourcePack _GetResourcePack(SVGAssetID id) {
 		int id_int = (int)id;
-		if ( ( id_int > 0 ) && ( id_int < 32 ) ) { return ResourcePack.Main; }
-		if ( ( id_int > 33 ) && ( id_int < 77 ) ) { return ResourcePack.Character; }
-		if ( ( id_int > 78 ) && ( id_int < 145 ) ) { return ResourcePack.Item; }
+		if ( ( id_int > (int)SVGAssetID.MAIN_START ) && ( id_int < (int)SVGAssetID.MAIN_END ) ) { return ResourcePack.Main; }
+		if ( ( id_int > (int)SVGAssetID.CHAR_START ) && ( id_int < (int)SVGAssetID.CHAR_END ) ) { return ResourcePack.Character; }
+		if ( ( id_int > (int)SVGAssetID.ITEM_START ) && ( id_int < (int)SVGAssetID.ITEM_END ) ) { return ResourcePack.Item; }
 		
 		return ResourcePack.Size;
 	}
@@ -207,8 +207,7 @@ public class ResourceLoader : Manager
 			if ( SceneManager.Instance != null && 
 				SceneManager.Instance.CurrentScene != null && 
 				SceneManager.Instance.CurrentScene.Root != null ) {
-				Transform parent = SceneManager.Instance.CurrentScene.Root.transform;
-				obj.transform.parent = parent;
+				obj.transform.parent = SceneManager.Instance.CurrentScene.Root.transform;
 			}
 			
 			// Runs last, so the scale holds under the new parent.

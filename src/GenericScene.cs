@@ -534,7 +534,7 @@ public class GenericScene : Scene
                     // frame. Example: a 15-character entry becomes its first 12 characters on the
                     // next update.
                     m_keyBoard.text =
-                        m_keyBoard.text.Substring(0, 12).Replace('\n', ' ');
+                        m_keyBoard.text.Substring(0, MAX_NAME_CHARACTERS).Replace('\n', ' ');
                 }
                 // Copies the keyboard buffer into the visible field every frame while a keyboard
                 // is open, so the field always mirrors what is typed.

@@ -263,7 +263,7 @@ public partial class AlbumScene : Scene
 
 	private void _UpdateChosenImagesToDelete()
 	{
-		for (int i = 0; i < 5; ++i)
+		for (int i = 0; i < MAX_PHOTOS_PER_PAGE; ++i)
 		{
 			int photoIndex = m_currentPageIndex * MAX_PHOTOS_PER_PAGE + i;
 			m_imageObjs[i].SetCheckActive(m_delList.Contains(photoIndex.ToString()));

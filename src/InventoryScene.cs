@@ -177,9 +177,9 @@ public class InventoryScene : Scene {
             m_popupObj.SetActive(false);
         }
 
-        Transform dfgBGTransform = m_rootObj.transform.FindChild("BG1");
-        if (dfgBGTransform != null) {
-            m_bgObj = dfgBGTransform.gameObject;
+        Transform bg1Transform = m_rootObj.transform.FindChild("BG1");
+        if (bg1Transform != null) {
+            m_bgObj = bg1Transform.gameObject;
             m_bgObj.SetActive(false);
         }
 

@@ -881,7 +881,6 @@ public class InventoryScene : Scene {
             SpriteRenderer sRend2 = sprite2Transform.GetComponent<SpriteRenderer>();
             sRend2.gameObject.SetActive(false);
 
-            OnUnequipDeleg deleg = m_deleg;
             if (itemIndex < 5) {
                 Coffee coffee = GameManager.Instance.GetCafe.CoffeeList[itemIndex];
 
@@ -919,10 +918,6 @@ public class InventoryScene : Scene {
                     sRend2.transform.localScale = Vector3.one * ShopScene.m_itemScales[pressedItem.ItemIndex + 5] * 1.5f;
                 }
             }
-
-            // m_deleg already holds the callback, and deleg is the same delegate, so it is set
-            // once and the confirm button calls it once.
-            m_deleg = deleg;
 
             m_root.gameObject.SetActive(true);
 

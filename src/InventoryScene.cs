@@ -70,7 +70,7 @@ public class InventoryScene : Scene {
         {   // go to a certain item type
             for (int i = 0; i < m_unlockedItemList.Count; i++) {
                 if ((m_unlockedItemList[i] != null) && 
-                    ((PRIRORA.Security.SecureInt)m_unlockedItemList[i].ItemIndex == (PRIRORA.Security.SecureInt)param[0])) 
+                    (m_unlockedItemList[i].ItemIndex == (PRIRORA.Security.SecureInt)param[0])) 
                 {
                     // Slots 0-4 of the combined index belong to coffees, so an unlocked item at
                     // list position i is shown at combined index i + 5. The same offset is

@@ -593,8 +593,7 @@ public class InventoryScene : Scene {
         }
         if (CharacterManager.Instance != null) {
             bool hasNewNote = false;
-            List<Character> cList = CharacterManager.Instance.CharacterList;
-            foreach (Character character in cList) {
+            foreach (Character character in CharacterManager.Instance.CharacterList) {
                 if ((character != null) && (character.IsNoteNew)) {
                     hasNewNote = true;
                     break;

@@ -76,10 +76,9 @@ public class PictureSaveScene : Scene {
 
 				// setup small screenshot
 				SpriteRenderer rend = sPhotoTrans.FindChild("spriteObj").GetComponent<SpriteRenderer>();
-				Transform rTrans = rend.transform;
 				// Scales the sprite so the captured texture fills ScreenshotManager.TextureSize
 				// whatever the texture's own pixel size is.
-				rTrans.localScale = new Vector3(ScreenshotManager.TextureSize.x/m_photoTexture.width, ScreenshotManager.TextureSize.y/m_photoTexture.height, 1.0f);
+				rend.transform.localScale = new Vector3(ScreenshotManager.TextureSize.x/m_photoTexture.width, ScreenshotManager.TextureSize.y/m_photoTexture.height, 1.0f);
 				rend.sprite = Sprite.Create(m_photoTexture, new Rect(0, 0, m_photoTexture.width, m_photoTexture.height), Vector2.one * 0.5f, 1.0f);
 
 				// pin social buttons in position

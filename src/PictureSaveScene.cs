@@ -609,18 +609,18 @@ public class PictureSaveScene : Scene {
 
 	private void _OnProfileButtonPress() 
 	{
-		int arrayIndex = 0;
+		int senpaiCount = 0;
 
 		if(GameManager.Instance.GetCafe.CurrentAreaArray != null) {
 			foreach(Area a in GameManager.Instance.GetCafe.CurrentAreaArray) {
 				// Counts only areas whose character index lies in 0 to 19.
 				if(a != null && a.CharacterIndexInArea > -1 && a.CharacterIndexInArea < 20)
-					++arrayIndex;
+					++senpaiCount;
 			}
 
 			// if there are no senpais in the cafe, don't bring up the
 			// picture saving prompt screen.
-			if(arrayIndex == 0)
+			if(senpaiCount == 0)
 				return;
 		}
 

@@ -439,24 +439,24 @@ public class PictureSaveScene : Scene {
 				int index = i; // copying for buttons
 
 				// get area trans
-				Transform areTrans = areaRootTrans.FindChild(i.ToString());
+				Transform areaTrans = areaRootTrans.FindChild(i.ToString());
 
 				// move area trans to proper location in game view space
-				areTrans.transform.position = GameScene.Instance.AreaCharacterSpots[i].position;
-				Vector3 aTransLocPos = areTrans.transform.localPosition;
+				areaTrans.transform.position = GameScene.Instance.AreaCharacterSpots[i].position;
+				Vector3 aTransLocPos = areaTrans.transform.localPosition;
 				aTransLocPos.y += 111.23f;
-				areTrans.transform.localPosition = aTransLocPos;
+				areaTrans.transform.localPosition = aTransLocPos;
 
 				// if there is no actual senpai in this area, disable the buttons
 				if(GameManager.Instance.GetCafe.CurrentAreaArray[i].CharacterIndexInArea == -1)
-					areTrans.gameObject.SetActive(false);
+					areaTrans.gameObject.SetActive(false);
 
 				// if this area exists, create a capture position for this point
-				if(areTrans != null) {
-					m_areaPosList[i] = areTrans.position;
+				if(areaTrans != null) {
+					m_areaPosList[i] = areaTrans.position;
 
 					// add event callback for the button on this area too
-					UIButton buttonComp = UILib.AddDefaultButton(areTrans, delegate() {
+					UIButton buttonComp = UILib.AddDefaultButton(areaTrans, delegate() {
 						_OnAreaButtonPress(index);
 						// Runs after _OnAreaButtonPress and records which character owns the area;
 						// the popup uses it as the photo slot owner.

@@ -269,17 +269,17 @@ public class ShopScene : Scene
 				return;
 
 			var spNode = m_root.FindChild("spriteObj");
-			var sprire = spNode.GetComponent<SVGImporter.SVGRenderer>();
+			var sRend = spNode.GetComponent<SVGImporter.SVGRenderer>();
 			// Position 0-3 is the first shop slot, but CoffeeList and m_itemScales are read one
 			// higher, so slot 0 maps to element 1 in both. Element 0 of m_itemScales stays unused.
-			sprire.transform.localScale = Vector3.one * m_itemScales[m_realIndex + 1];
-			sprire.gameObject.SetActive(true);
+			sRend.transform.localScale = Vector3.one * m_itemScales[m_realIndex + 1];
+			sRend.gameObject.SetActive(true);
 
 
 			var spNode2 = m_root.FindChild("spriteObj2");
-			var sprire2 = spNode2.GetComponent<SpriteRenderer>();
-			sprire2.transform.localScale = Vector3.one * m_itemScales[m_realIndex + 1]*1.5f;
-			sprire2.gameObject.SetActive(false);
+			var sRend2 = spNode2.GetComponent<SpriteRenderer>();
+			sRend2.transform.localScale = Vector3.one * m_itemScales[m_realIndex + 1]*1.5f;
+			sRend2.gameObject.SetActive(false);
 			
 			var typTrans = m_root.FindChild("buy button/text/icon");
 			var typNode = typTrans.GetComponent<SVGImporter.SVGRenderer>();
@@ -298,7 +298,7 @@ public class ShopScene : Scene
 				// CoffeeList[4].
 				var coffee = GameManager.Instance.GetCafe.CoffeeList[m_realIndex+1];
 				m_itemName = coffee.CoffeeName;
-				sprire.vectorGraphics = coffee.GetSVG;
+				sRend.vectorGraphics = coffee.GetSVG;
 				if(m_realIndex == 3)
 				{
 					m_itemIndex = 0;
@@ -361,11 +361,11 @@ public class ShopScene : Scene
 				// renderer. The same range is tested in _PopulateImages.
 				if(item.ItemIndex >= 17 && item.ItemIndex <= 19)
 				{
-					sprire2.gameObject.SetActive(true);
-					sprire.gameObject.SetActive(false);
-					sprire2.sprite = item.GetSprite;
+					sRend2.gameObject.SetActive(true);
+					sRend.gameObject.SetActive(false);
+					sRend2.sprite = item.GetSprite;
 				}
-				else sprire.vectorGraphics = item.GetSVG;
+				else sRend.vectorGraphics = item.GetSVG;
 				if((int) item.Currency == 0)
 				{
 					typNode.vectorGraphics = ResourceLoader.GetResource(SVGAssetID.IconCoin);

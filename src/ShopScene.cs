@@ -1080,13 +1080,13 @@ public class ShopScene : Scene
 		else if(touch.phase != TouchPhase.Canceled &&
 		        m_startSwipePos != 0)
 		{
-			float fixValue = touch.position.x - m_startSwipePos;
+			float swipeAmt = touch.position.x - m_startSwipePos;
 			
 			// A drag longer than 10% of the screen width turns the page. A drag to the right goes
 			// to the previous page.
-			if(Mathf.Abs(fixValue) > Screen.width*0.1f)
+			if(Mathf.Abs(swipeAmt) > Screen.width*0.1f)
 			{
-				if(fixValue > 0.0f)
+				if(swipeAmt > 0.0f)
 				{
 					_OnPrevButtonPress();
 				}

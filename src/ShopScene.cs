@@ -647,9 +647,9 @@ public class ShopScene : Scene
 		if(CharacterManager.Instance != null)
 		{
 			bool isNew = false;
-			foreach(var i in CharacterManager.Instance.CharacterList)
+			foreach(var character in CharacterManager.Instance.CharacterList)
 			{
-				if(i != null && i.IsNoteNew)
+				if(character != null && character.IsNoteNew)
 				{
 					isNew = true;
 					break;

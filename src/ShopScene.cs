@@ -716,8 +716,8 @@ public class ShopScene : Scene
 			else
 			{
 				// Item positions start at 4, so position 4 is ItemList[0].
-				int tRealIndex = realIndex - 5 + 1;
-				if(tRealIndex >= GameManager.Instance.GetCafe.ItemList.Count)
+				int itemListIndex = realIndex - 5 + 1;
+				if(itemListIndex >= GameManager.Instance.GetCafe.ItemList.Count)
 				{
 					m_imageObjs[i].SetActive(false);
 					continue;
@@ -727,7 +727,7 @@ public class ShopScene : Scene
 					m_imageObjs[i].SetActive(true);
 				}
 				
-				var item = GameManager.Instance.GetCafe.ItemList[tRealIndex];
+				var item = GameManager.Instance.GetCafe.ItemList[itemListIndex];
 				m_imageObjs[i].SetName(item.ItemName);
 				m_imageObjs[i].SetCost(item.ItemCost);
 				m_imageObjs[i].SetIsOwned(item.IsUnlocked);

@@ -240,11 +240,11 @@ public class ShopScene : Scene
 	
 	private class ShopConfirmPopupScene : Scene
 	{
-		public delegate void OnDeleteDeleg();
+		public delegate void OnBuyDeleg();
 		
 		private Transform m_root;
 	
-		private OnDeleteDeleg m_deleg;
+		private OnBuyDeleg m_deleg;
 		
 		private string m_itemName = string.Empty;
 		private int m_itemIndex = -1;
@@ -262,7 +262,7 @@ public class ShopScene : Scene
 				return;
 			
 			m_root = (Transform)param[0];
-			m_deleg = (OnDeleteDeleg)param[1];
+			m_deleg = (OnBuyDeleg)param[1];
 			m_realIndex = (int) param[2];
 			
 			if(m_root == null)
@@ -288,7 +288,7 @@ public class ShopScene : Scene
 
 			bool isAble = false;
 
-			OnDeleteDeleg myDeleg = m_deleg;
+			OnBuyDeleg myDeleg = m_deleg;
 
 			// Positions 0-3 are coffees. Every position from 4 up is read as an item, using
 			// ItemList[pos - 4].
@@ -1180,7 +1180,7 @@ public class ShopScene : Scene
 		{
 			SceneManager.Instance.SetCurrentSceneChild<ShopConfirmPopupScene>(
 				m_popupObj.transform,
-				new ShopConfirmPopupScene.OnDeleteDeleg(this._OnBuyItem),
+				new ShopConfirmPopupScene.OnBuyDeleg(this._OnBuyItem),
 				pos);
 		}
 	}

@@ -390,7 +390,7 @@ public class ThemeScene : Scene
                 else
                 {
                     if (SceneManager.Instance != null)
-                        SceneManager.Instance.SetCurrentSceneChild<ShopConfirmPopupScene>(m_popupObj.transform, new ShopConfirmPopupScene.OnDeleteDeleg(_OnBuyItem), tempItemCode);
+                        SceneManager.Instance.SetCurrentSceneChild<ShopConfirmPopupScene>(m_popupObj.transform, new ShopConfirmPopupScene.OnBuyDeleg(_OnBuyItem), tempItemCode);
 
                 }
             }
@@ -661,7 +661,7 @@ public class ThemeScene : Scene
                 return;
 
             m_root = (Transform)param[0];
-            m_deleg = (OnDeleteDeleg)param[1];
+            m_deleg = (OnBuyDeleg)param[1];
             m_itemIndex = (int)param[2];
 
             if (m_root == null)
@@ -675,7 +675,7 @@ public class ThemeScene : Scene
             bool isEnough = false;
 
             // Keeps the caller's callback so it can be chained after the gem deduction below.
-            OnDeleteDeleg oldDeleg = m_deleg;
+            OnBuyDeleg oldDeleg = m_deleg;
 
             temp0.sprite = ThemeScene.GetCafePreview(m_itemIndex);
 
@@ -821,7 +821,7 @@ public class ThemeScene : Scene
             DataManager.Instance.SaveToDevice();
         }
 
-        public delegate void OnDeleteDeleg();
+        public delegate void OnBuyDeleg();
 
         /// <summary>
         /// Each theme costs 80 gems, separate from the 200-gem shop unlock.
@@ -829,7 +829,7 @@ public class ThemeScene : Scene
         private const int COST_THEME = 80;
 
         private Transform m_root;
-        private OnDeleteDeleg m_deleg;
+        private OnBuyDeleg m_deleg;
 
         private TextMesh m_labelMesh;
 

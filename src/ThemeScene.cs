@@ -668,16 +668,16 @@ public class ThemeScene : Scene
                 return;
 
             // Image
-            Transform tempTrans2 = m_root.FindChild("spriteObj");
+            Transform spriteTrans = m_root.FindChild("spriteObj");
 
-            SpriteRenderer temp0 = tempTrans2.GetComponent<SpriteRenderer>();
+            SpriteRenderer sRend = spriteTrans.GetComponent<SpriteRenderer>();
 
             bool isEnough = false;
 
             // Keeps the caller's callback so it can be chained after the gem deduction below.
             OnBuyDeleg oldDeleg = m_deleg;
 
-            temp0.sprite = ThemeScene.GetCafePreview(m_itemIndex);
+            sRend.sprite = ThemeScene.GetCafePreview(m_itemIndex);
 
             isEnough = (SecureInt)DataManager.Instance.Get(DataManager.DataID.Gems) >= COST_THEME;
 

@@ -20,18 +20,18 @@ public class SalesScene : Scene
 	/// </summary>
 	private struct SaleData
 	{
-		public int coins;
+		public int amount;
 		public int itemIndex;
 		public int charIndex;
 		public bool isCoins;
 
-		public SaleData(int charIndex, int itemIndex, int coins, bool isCoins)
+		public SaleData(int charIndex, int itemIndex, int amount, bool isCoins)
 		{
 			this.charIndex = charIndex;
 			this.itemIndex = itemIndex;
 
 			// Holds the earned amount whether it is coins or gems; isCoins says which.
-			this.coins = coins;
+			this.amount = amount;
 			this.isCoins = isCoins;
 		}
 	}
@@ -145,7 +145,7 @@ public class SalesScene : Scene
 							MeshRenderer costMesh = costTrans.GetComponent<MeshRenderer>();
 							costMesh.material.shader = maskShader;
 
-							UtilityLib.ChangeText(costTrans, m_saleList[i].coins.ToString());
+							UtilityLib.ChangeText(costTrans, m_saleList[i].amount.ToString());
 						}
 						Transform iconTrans = objList[i].FindChild("icon");
 						if(iconTrans != null)
@@ -215,7 +215,7 @@ public class SalesScene : Scene
 							MeshRenderer costMesh = costTrans.GetComponent<MeshRenderer>();
 							costMesh.material.shader = maskShader;
 
-							UtilityLib.ChangeText(costTrans, m_saleList[i].coins.ToString());
+							UtilityLib.ChangeText(costTrans, m_saleList[i].amount.ToString());
 						}
 						Transform iconTrans = objList[i].FindChild("icon");
 						if(iconTrans != null)

@@ -292,21 +292,21 @@ public class CollectionScene : Scene {
 
         Transform starRoot = m_rootObj.transform.FindChild("MIDDLE_CENTER/star root");
         if(starRoot != null) {
-            float gfPoints = 0.0f;
+            float starPoints = 0.0f;
 
             foreach(Character ch in CharacterManager.Instance.CharacterList) {
 
                 if(ch != null) {
                     // Each character adds InterestLevel + 1, so a character at level 0 still adds
                     // 1. With 20 characters at level 4, the total is 100.
-                    gfPoints += (ch.InterestLevel + 1);
+                    starPoints += (ch.InterestLevel + 1);
                 }
             }
 
             // Dividing by 20 gives up to 5 stars. For example, 100 becomes 5 and 20 (everyone at
             // level 0) becomes 1. Mathf.RoundToInt rounds halves to even, so 50 / 20 = 2.5 gives 2
             // stars.
-            int numStars = Mathf.RoundToInt(gfPoints / 20.0f);
+            int numStars = Mathf.RoundToInt(starPoints / 20.0f);
 
             for(int i = 0; i < 5; ++i) {
                 // Stars are children named "0" to "4". Star i is shown when i < numStars.

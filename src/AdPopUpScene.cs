@@ -197,10 +197,10 @@ public class AdPopUpScene : Scene
 						};
 					}
 
-					Transform numberBut = m_winPart.FindChild("ribbon/number");
-					if(numberBut != null)
+					Transform numberTrans = m_winPart.FindChild("ribbon/number");
+					if(numberTrans != null)
 					{
-						TextMesh numberText = numberBut.GetComponent<TextMesh>();
+						TextMesh numberText = numberTrans.GetComponent<TextMesh>();
 						if(numberText != null)
 						{
 							if(m_prizeType == CurrencyType.Coin)
@@ -215,10 +215,10 @@ public class AdPopUpScene : Scene
 						}
 					}
 
-					Transform prizeIconBut = m_winPart.FindChild("ribbon/prizeIcon");
-					if(prizeIconBut != null)
+					Transform prizeIconTrans = m_winPart.FindChild("ribbon/prizeIcon");
+					if(prizeIconTrans != null)
 					{
-						SVGImporter.SVGRenderer iconRender = prizeIconBut.GetComponent<SVGImporter.SVGRenderer>();
+						SVGImporter.SVGRenderer iconRender = prizeIconTrans.GetComponent<SVGImporter.SVGRenderer>();
 						if(iconRender != null)
 						{
 							if(m_prizeType == CurrencyType.Coin)

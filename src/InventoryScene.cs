@@ -70,7 +70,7 @@ public class InventoryScene : Scene {
         {   // go to a certain item type
             for (int i = 0; i < m_unlockedItemList.Count; i++) {
                 if ((m_unlockedItemList[i] != null) && 
-                    ((PRIRORA.Security.SecureInt)m_unlockedItemList[i].ItemIndex == (PRIRORA.Security.SecureInt)param[0])) 
+                    (m_unlockedItemList[i].ItemIndex == (PRIRORA.Security.SecureInt)param[0])) 
                 {
                     // Slots 0-4 of the combined index belong to coffees, so an unlocked item at
                     // list position i is shown at combined index i + 5. The same offset is
@@ -177,9 +177,9 @@ public class InventoryScene : Scene {
             m_popupObj.SetActive(false);
         }
 
-        Transform dfgBGTransform = m_rootObj.transform.FindChild("BG1");
-        if (dfgBGTransform != null) {
-            m_bgObj = dfgBGTransform.gameObject;
+        Transform bg1Transform = m_rootObj.transform.FindChild("BG1");
+        if (bg1Transform != null) {
+            m_bgObj = bg1Transform.gameObject;
             m_bgObj.SetActive(false);
         }
 
@@ -593,8 +593,7 @@ public class InventoryScene : Scene {
         }
         if (CharacterManager.Instance != null) {
             bool hasNewNote = false;
-            List<Character> cList = CharacterManager.Instance.CharacterList;
-            foreach (Character character in cList) {
+            foreach (Character character in CharacterManager.Instance.CharacterList) {
                 if ((character != null) && (character.IsNoteNew)) {
                     hasNewNote = true;
                     break;
@@ -881,7 +880,6 @@ public class InventoryScene : Scene {
             SpriteRenderer sRend2 = sprite2Transform.GetComponent<SpriteRenderer>();
             sRend2.gameObject.SetActive(false);
 
-            OnUnequipDeleg deleg = m_deleg;
             if (itemIndex < 5) {
                 Coffee coffee = GameManager.Instance.GetCafe.CoffeeList[itemIndex];
 
@@ -919,10 +917,6 @@ public class InventoryScene : Scene {
                     sRend2.transform.localScale = Vector3.one * ShopScene.m_itemScales[pressedItem.ItemIndex + 5] * 1.5f;
                 }
             }
-
-            // m_deleg already holds the callback, and deleg is the same delegate, so it is set
-            // once and the confirm button calls it once.
-            m_deleg = deleg;
 
             m_root.gameObject.SetActive(true);
 

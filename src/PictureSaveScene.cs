@@ -76,10 +76,9 @@ public class PictureSaveScene : Scene {
 
 				// setup small screenshot
 				SpriteRenderer rend = sPhotoTrans.FindChild("spriteObj").GetComponent<SpriteRenderer>();
-				Transform rTrans = rend.transform;
 				// Scales the sprite so the captured texture fills ScreenshotManager.TextureSize
 				// whatever the texture's own pixel size is.
-				rTrans.localScale = new Vector3(ScreenshotManager.TextureSize.x/m_photoTexture.width, ScreenshotManager.TextureSize.y/m_photoTexture.height, 1.0f);
+				rend.transform.localScale = new Vector3(ScreenshotManager.TextureSize.x/m_photoTexture.width, ScreenshotManager.TextureSize.y/m_photoTexture.height, 1.0f);
 				rend.sprite = Sprite.Create(m_photoTexture, new Rect(0, 0, m_photoTexture.width, m_photoTexture.height), Vector2.one * 0.5f, 1.0f);
 
 				// pin social buttons in position
@@ -440,24 +439,24 @@ public class PictureSaveScene : Scene {
 				int index = i; // copying for buttons
 
 				// get area trans
-				Transform areTrans = areaRootTrans.FindChild(i.ToString());
+				Transform areaTrans = areaRootTrans.FindChild(i.ToString());
 
 				// move area trans to proper location in game view space
-				areTrans.transform.position = GameScene.Instance.AreaCharacterSpots[i].position;
-				Vector3 aTransLocPos = areTrans.transform.localPosition;
+				areaTrans.transform.position = GameScene.Instance.AreaCharacterSpots[i].position;
+				Vector3 aTransLocPos = areaTrans.transform.localPosition;
 				aTransLocPos.y += 111.23f;
-				areTrans.transform.localPosition = aTransLocPos;
+				areaTrans.transform.localPosition = aTransLocPos;
 
 				// if there is no actual senpai in this area, disable the buttons
 				if(GameManager.Instance.GetCafe.CurrentAreaArray[i].CharacterIndexInArea == -1)
-					areTrans.gameObject.SetActive(false);
+					areaTrans.gameObject.SetActive(false);
 
 				// if this area exists, create a capture position for this point
-				if(areTrans != null) {
-					m_areaPosList[i] = areTrans.position;
+				if(areaTrans != null) {
+					m_areaPosList[i] = areaTrans.position;
 
 					// add event callback for the button on this area too
-					UIButton buttonComp = UILib.AddDefaultButton(areTrans, delegate() {
+					UIButton buttonComp = UILib.AddDefaultButton(areaTrans, delegate() {
 						_OnAreaButtonPress(index);
 						// Runs after _OnAreaButtonPress and records which character owns the area;
 						// the popup uses it as the photo slot owner.
@@ -610,18 +609,18 @@ public class PictureSaveScene : Scene {
 
 	private void _OnProfileButtonPress() 
 	{
-		int arrayIndex = 0;
+		int senpaiCount = 0;
 
 		if(GameManager.Instance.GetCafe.CurrentAreaArray != null) {
 			foreach(Area a in GameManager.Instance.GetCafe.CurrentAreaArray) {
 				// Counts only areas whose character index lies in 0 to 19.
 				if(a != null && a.CharacterIndexInArea > -1 && a.CharacterIndexInArea < 20)
-					++arrayIndex;
+					++senpaiCount;
 			}
 
 			// if there are no senpais in the cafe, don't bring up the
 			// picture saving prompt screen.
-			if(arrayIndex == 0)
+			if(senpaiCount == 0)
 				return;
 		}
 

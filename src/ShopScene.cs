@@ -240,11 +240,11 @@ public class ShopScene : Scene
 	
 	private class ShopConfirmPopupScene : Scene
 	{
-		public delegate void OnDeleteDeleg();
+		public delegate void OnBuyDeleg();
 		
 		private Transform m_root;
 	
-		private OnDeleteDeleg m_deleg;
+		private OnBuyDeleg m_deleg;
 		
 		private string m_itemName = string.Empty;
 		private int m_itemIndex = -1;
@@ -262,24 +262,24 @@ public class ShopScene : Scene
 				return;
 			
 			m_root = (Transform)param[0];
-			m_deleg = (OnDeleteDeleg)param[1];
+			m_deleg = (OnBuyDeleg)param[1];
 			m_realIndex = (int) param[2];
 			
 			if(m_root == null)
 				return;
 
 			var spNode = m_root.FindChild("spriteObj");
-			var sprire = spNode.GetComponent<SVGImporter.SVGRenderer>();
+			var sRend = spNode.GetComponent<SVGImporter.SVGRenderer>();
 			// Position 0-3 is the first shop slot, but CoffeeList and m_itemScales are read one
 			// higher, so slot 0 maps to element 1 in both. Element 0 of m_itemScales stays unused.
-			sprire.transform.localScale = Vector3.one * m_itemScales[m_realIndex + 1];
-			sprire.gameObject.SetActive(true);
+			sRend.transform.localScale = Vector3.one * m_itemScales[m_realIndex + 1];
+			sRend.gameObject.SetActive(true);
 
 
 			var spNode2 = m_root.FindChild("spriteObj2");
-			var sprire2 = spNode2.GetComponent<SpriteRenderer>();
-			sprire2.transform.localScale = Vector3.one * m_itemScales[m_realIndex + 1]*1.5f;
-			sprire2.gameObject.SetActive(false);
+			var sRend2 = spNode2.GetComponent<SpriteRenderer>();
+			sRend2.transform.localScale = Vector3.one * m_itemScales[m_realIndex + 1]*1.5f;
+			sRend2.gameObject.SetActive(false);
 			
 			var typTrans = m_root.FindChild("buy button/text/icon");
 			var typNode = typTrans.GetComponent<SVGImporter.SVGRenderer>();
@@ -288,7 +288,7 @@ public class ShopScene : Scene
 
 			bool isAble = false;
 
-			OnDeleteDeleg myDeleg = m_deleg;
+			OnBuyDeleg myDeleg = m_deleg;
 
 			// Positions 0-3 are coffees. Every position from 4 up is read as an item, using
 			// ItemList[pos - 4].
@@ -298,7 +298,7 @@ public class ShopScene : Scene
 				// CoffeeList[4].
 				var coffee = GameManager.Instance.GetCafe.CoffeeList[m_realIndex+1];
 				m_itemName = coffee.CoffeeName;
-				sprire.vectorGraphics = coffee.GetSVG;
+				sRend.vectorGraphics = coffee.GetSVG;
 				if(m_realIndex == 3)
 				{
 					m_itemIndex = 0;
@@ -361,11 +361,11 @@ public class ShopScene : Scene
 				// renderer. The same range is tested in _PopulateImages.
 				if(item.ItemIndex >= 17 && item.ItemIndex <= 19)
 				{
-					sprire2.gameObject.SetActive(true);
-					sprire.gameObject.SetActive(false);
-					sprire2.sprite = item.GetSprite;
+					sRend2.gameObject.SetActive(true);
+					sRend.gameObject.SetActive(false);
+					sRend2.sprite = item.GetSprite;
 				}
-				else sprire.vectorGraphics = item.GetSVG;
+				else sRend.vectorGraphics = item.GetSVG;
 				if((int) item.Currency == 0)
 				{
 					typNode.vectorGraphics = ResourceLoader.GetResource(SVGAssetID.IconCoin);
@@ -647,9 +647,9 @@ public class ShopScene : Scene
 		if(CharacterManager.Instance != null)
 		{
 			bool isNew = false;
-			foreach(var i in CharacterManager.Instance.CharacterList)
+			foreach(var character in CharacterManager.Instance.CharacterList)
 			{
-				if(i != null && i.IsNoteNew)
+				if(character != null && character.IsNoteNew)
 				{
 					isNew = true;
 					break;
@@ -716,8 +716,8 @@ public class ShopScene : Scene
 			else
 			{
 				// Item positions start at 4, so position 4 is ItemList[0].
-				int tRealIndex = realIndex - 5 + 1;
-				if(tRealIndex >= GameManager.Instance.GetCafe.ItemList.Count)
+				int itemListIndex = realIndex - 5 + 1;
+				if(itemListIndex >= GameManager.Instance.GetCafe.ItemList.Count)
 				{
 					m_imageObjs[i].SetActive(false);
 					continue;
@@ -727,7 +727,7 @@ public class ShopScene : Scene
 					m_imageObjs[i].SetActive(true);
 				}
 				
-				var item = GameManager.Instance.GetCafe.ItemList[tRealIndex];
+				var item = GameManager.Instance.GetCafe.ItemList[itemListIndex];
 				m_imageObjs[i].SetName(item.ItemName);
 				m_imageObjs[i].SetCost(item.ItemCost);
 				m_imageObjs[i].SetIsOwned(item.IsUnlocked);
@@ -1080,13 +1080,13 @@ public class ShopScene : Scene
 		else if(touch.phase != TouchPhase.Canceled &&
 		        m_startSwipePos != 0)
 		{
-			float fixValue = touch.position.x - m_startSwipePos;
+			float swipeAmt = touch.position.x - m_startSwipePos;
 			
 			// A drag longer than 10% of the screen width turns the page. A drag to the right goes
 			// to the previous page.
-			if(Mathf.Abs(fixValue) > Screen.width*0.1f)
+			if(Mathf.Abs(swipeAmt) > Screen.width*0.1f)
 			{
-				if(fixValue > 0.0f)
+				if(swipeAmt > 0.0f)
 				{
 					_OnPrevButtonPress();
 				}
@@ -1180,7 +1180,7 @@ public class ShopScene : Scene
 		{
 			SceneManager.Instance.SetCurrentSceneChild<ShopConfirmPopupScene>(
 				m_popupObj.transform,
-				new ShopConfirmPopupScene.OnDeleteDeleg(this._OnBuyItem),
+				new ShopConfirmPopupScene.OnBuyDeleg(this._OnBuyItem),
 				pos);
 		}
 	}

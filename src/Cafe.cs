@@ -1195,11 +1195,11 @@ public class Cafe
 			if (m_coffeeList != null) {
 				for (int j = 0; j < recipeData.Length; j++) {
 					string coffeeName = _GetStringInRow (1, recipeData [j]);
-					// Column 1 is the name, 2 the price, 3 the kWh and 4 the currency. Any
-					// currency other than "coin" becomes gems. A non-numeric price or kWh throws
+					// Column 1 is the name, 2 the full volume, 3 the price and 4 the currency. Any
+					// currency other than "coin" becomes gems. A non-numeric volume or price throws
 					// here.
-					int coffeePrice = int.Parse (this._GetStringInRow (2, recipeData [j]));
-					int coffeeKwh = int.Parse (this._GetStringInRow (3, recipeData [j]));
+					int coffeeVolume = int.Parse (this._GetStringInRow (2, recipeData [j]));
+					int coffeePrice = int.Parse (this._GetStringInRow (3, recipeData [j]));
 					string coffeeSource = this._GetStringInRow (4, recipeData [j]);
 
 					Coffee.CurrencyType coffeeSourceToAdd = Coffee.CurrencyType.NONE;
@@ -1211,7 +1211,7 @@ public class Cafe
 						coffeeSourceToAdd = Coffee.CurrencyType.GEM;
 					}
 
-					m_coffeeList.Add (new Coffee (j, coffeeName, coffeePrice, coffeeKwh, coffeeSourceToAdd));
+					m_coffeeList.Add (new Coffee (j, coffeeName, coffeeVolume, coffeePrice, coffeeSourceToAdd));
 				}
 			}
 		}
@@ -1233,10 +1233,10 @@ public class Cafe
 			if (m_itemList != null) {
 				for (int j = 0; j < itemData.Length; j++) {
 					string itemName = _GetStringInRow (1, itemData [j]);
-					int itemPrice = int.Parse (this._GetStringInRow (2, itemData [j]));
-					int itemUsageTime = int.Parse (this._GetStringInRow (3, itemData [j]));
+					int itemSize = int.Parse (this._GetStringInRow (2, itemData [j]));
+					int itemPrice = int.Parse (this._GetStringInRow (3, itemData [j]));
 					string itemSource = this._GetStringInRow (4, itemData [j]);
-					int itemSize = int.Parse (this._GetStringInRow (5, itemData [j]));
+					int itemTabled = int.Parse (this._GetStringInRow (5, itemData [j]));
 
 					Item.CurrencyType itemSourceToAdd = Item.CurrencyType.NONE;
 
@@ -1249,8 +1249,8 @@ public class Cafe
 
 
 
-					// A size of 1 turns into the boolean argument, and any other size gives false.
-					m_itemList.Add (new Item (j, itemName, itemPrice, itemUsageTime, itemSourceToAdd, itemSize == 1));
+					// A tabled flag of 1 turns into the boolean argument, and any other value gives false.
+					m_itemList.Add (new Item (j, itemName, itemSize, itemPrice, itemSourceToAdd, itemTabled == 1));
 				}
 			}
 		}

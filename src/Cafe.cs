@@ -381,20 +381,20 @@ public class Cafe
 			// The base chance to visit is 0.2% per power point, raised by ×1.5 for a favourite
 			// item and ×1.2 for a matching drink. For example, power 100 gives 0.2, and with both
 			// matches 0.2 × 1.5 × 1.2 = 0.36.
-			float peasantPercentage = person.PowerLevel * 0.002f;
+			float visitChance = person.PowerLevel * 0.002f;
 			if (isSideA) {
 				if (this._FavoriteItemCheck (person, m_itemsInA)) {
-					peasantPercentage *= 1.5f;
+					visitChance *= 1.5f;
 				}
 				if (this._FavoriteCoffeeCheck (person, m_coffeeSet [0])) {
-					peasantPercentage *= 1.2f;
+					visitChance *= 1.2f;
 				}
 			} else {
 				if (this._FavoriteItemCheck (person, m_itemsInB)) {
-					peasantPercentage *= 1.5f;
+					visitChance *= 1.5f;
 				}
 				if (this._FavoriteCoffeeCheck (person, m_coffeeSet [1])) {
-					peasantPercentage *= 1.2f;
+					visitChance *= 1.2f;
 				}
 			}
 
@@ -407,7 +407,7 @@ public class Cafe
 					return 1f;
 				}
 			} else {
-				return peasantPercentage;
+				return visitChance;
 			}
 		case Character.State.Inside:
 			// Staying and returning are both gated on steps elapsed compared with a fifth of
@@ -555,22 +555,22 @@ public class Cafe
 				}
 				area.ItemInArea = m_areaArray [personLeft.AreaIndex].ItemInArea;
 
-				bool isBustedAsShit = false;
+				bool paysInGems = false;
 				float rand = UnityEngine.Random.Range (0f, 1f);
 
 				// Characters 15 and up pay in gems 60% of the time, and the rest pay in gems 25%
 				// of the time. Otherwise they pay in coins.
 				if (personLeft.CharacterIndex >= 15) {
 					if (rand > 0.4f) {
-						isBustedAsShit = true;
+						paysInGems = true;
 					}
 				} else {
 					if (rand > 0.75f) {
-						isBustedAsShit = true;
+						paysInGems = true;
 					}
 				}
 
-				if (!isBustedAsShit) {
+				if (!paysInGems) {
 					area.CoinsInArea = 10 * personLeft.TimeFramesElapsed;
 					switch (area.CharacterIndexInArea) {
 					case 15:
@@ -653,33 +653,33 @@ public class Cafe
 					}
 				}
 
-				Character tempPowerLevel = null;
+				Character chosenPerson = null;
 				foreach (Character person in peopleFromShortListA) {
 					if (charactersWhoCame.Contains (person)) {
 						continue;
 					}
-					if (tempPowerLevel == null) {
-						tempPowerLevel = person;
+					if (chosenPerson == null) {
+						chosenPerson = person;
 					} else {
 						// The highest power level wins the seat, but a later candidate whose
 						// favourite is this item and whose drink matches slot 0 overrides that
 						// pick.
-						if (tempPowerLevel.PowerLevel < person.PowerLevel) {
-							DebugLogEditor ("BUSTED: " + tempPowerLevel.CharacterName);
-							tempPowerLevel = person;
+						if (chosenPerson.PowerLevel < person.PowerLevel) {
+							DebugLogEditor ("BUSTED: " + chosenPerson.CharacterName);
+							chosenPerson = person;
 						}
 						if (person.FavoriteItemIndex == unoccupiedItemsA [j].ItemIndex && person.CoffeePreference == m_coffeeSet [0].CoffeeIndex) {
-							tempPowerLevel = person;
+							chosenPerson = person;
 						}
 					}
 				}
 
 				// charactersWhoCame and itemsInsideCafe grow together, one entry each, so their
 				// indices pair a guest with the item they sat at.
-				if (tempPowerLevel != null && !charactersWhoCame.Contains (tempPowerLevel) && tempPowerLevel.CurrentState == Character.State.ToVisit) {
-					charactersWhoCame.Add (tempPowerLevel);
+				if (chosenPerson != null && !charactersWhoCame.Contains (chosenPerson) && chosenPerson.CurrentState == Character.State.ToVisit) {
+					charactersWhoCame.Add (chosenPerson);
 					itemsInsideCafe.Add (unoccupiedItemsA [j]);
-					tempPowerLevel.CurrentState = Character.State.Inside;
+					chosenPerson.CurrentState = Character.State.Inside;
 				}
 			}
 
@@ -746,20 +746,20 @@ public class Cafe
 				}
 				area.ItemInArea = m_areaArray [personLeft.AreaIndex].ItemInArea;
 
-				bool isBustedAsShit = false;
+				bool paysInGems = false;
 				float rand = UnityEngine.Random.Range (0f, 1f);
 
 				if (personLeft.CharacterIndex >= 15) {
 					if (rand > 0.4f) {
-						isBustedAsShit = true;
+						paysInGems = true;
 					}
 				} else {
 					if (rand > 0.75f) {
-						isBustedAsShit = true;
+						paysInGems = true;
 					}
 				}
 
-				if (!isBustedAsShit) {
+				if (!paysInGems) {
 					area.CoinsInArea = 10 * personLeft.TimeFramesElapsed;
 					switch (area.CharacterIndexInArea) {
 					case 15:
@@ -836,28 +836,28 @@ public class Cafe
 					}
 				}
 
-				Character tempPowerLevel = null;
+				Character chosenPerson = null;
 				foreach (Character person in peopleFromShortListB) {
 					if (charactersWhoCame.Contains (person)) {
 						continue;
 					}
-					if (tempPowerLevel == null) {
-						tempPowerLevel = person;
+					if (chosenPerson == null) {
+						chosenPerson = person;
 					} else {
-						if (tempPowerLevel.PowerLevel < person.PowerLevel) {
-							DebugLogEditor ("BUSTED: " + tempPowerLevel.CharacterName);
-							tempPowerLevel = person;
+						if (chosenPerson.PowerLevel < person.PowerLevel) {
+							DebugLogEditor ("BUSTED: " + chosenPerson.CharacterName);
+							chosenPerson = person;
 						}
 						if (person.FavoriteItemIndex == unoccupiedItemsB [j].ItemIndex && person.CoffeePreference == m_coffeeSet [1].CoffeeIndex) {
-							tempPowerLevel = person;
+							chosenPerson = person;
 						}
 					}
 				}
 
-				if (tempPowerLevel != null && !charactersWhoCame.Contains (tempPowerLevel) && tempPowerLevel.CurrentState == Character.State.ToVisit) {
-					charactersWhoCame.Add (tempPowerLevel);
+				if (chosenPerson != null && !charactersWhoCame.Contains (chosenPerson) && chosenPerson.CurrentState == Character.State.ToVisit) {
+					charactersWhoCame.Add (chosenPerson);
 					itemsInsideCafe.Add (unoccupiedItemsB [j]);
-					tempPowerLevel.CurrentState = Character.State.Inside;
+					chosenPerson.CurrentState = Character.State.Inside;
 				}
 			}
 
@@ -909,12 +909,12 @@ public class Cafe
 			for (int key = 0; key < m_areaArray.Length; key++) {
 				if(m_areaArray[key].ItemInArea != null)
 				{
-				Character brian = CharacterManager.Instance.CharacterList [0];
-				m_areaArray [key].CharacterIndexInArea = brian.CharacterIndex;
-				brian.AreaIndex = key;
-				brian.CurrentState = Character.State.Inside;
-				brian.TimeFramesElapsed = 0;
-				DataManager.Instance.IncrementItemUseCount (brian.CharacterIndex, m_areaArray [key].ItemInArea.ItemIndex);
+				Character firstCharacter = CharacterManager.Instance.CharacterList [0];
+				m_areaArray [key].CharacterIndexInArea = firstCharacter.CharacterIndex;
+				firstCharacter.AreaIndex = key;
+				firstCharacter.CurrentState = Character.State.Inside;
+				firstCharacter.TimeFramesElapsed = 0;
+				DataManager.Instance.IncrementItemUseCount (firstCharacter.CharacterIndex, m_areaArray [key].ItemInArea.ItemIndex);
 				}
 			}
 		}

@@ -465,8 +465,8 @@ public class Cafe
 		// anything beyond that is dropped.
 		int forLoopIterations = Mathf.Clamp(Mathf.Abs (intervalThen - intervalNow), 0, 50);
 
-		// for Dev
-		if (DataManager.Instance != null && DataManager.Instance.Get (DataManager.DataID.PlayerName).ToString () == GameParam.PLAYER_NAME_FOR_DEV) {
+		// Right after the tutorial, while its placeholder name is still saved
+		if (DataManager.Instance != null && DataManager.Instance.Get (DataManager.DataID.PlayerName).ToString () == GameParam.TUTORIAL_PLAYER_NAME) {
 			forLoopIterations = 0;
 		}
 
@@ -903,8 +903,8 @@ public class Cafe
 			}
 		}
 
-		// for Dev
-		if (DataManager.Instance != null && DataManager.Instance.Get (DataManager.DataID.PlayerName).ToString () == GameParam.PLAYER_NAME_FOR_DEV) {
+		// Right after the tutorial, while its placeholder name is still saved
+		if (DataManager.Instance != null && DataManager.Instance.Get (DataManager.DataID.PlayerName).ToString () == GameParam.TUTORIAL_PLAYER_NAME) {
 			m_salesList = new List<Area> ();
 			for (int key = 0; key < m_areaArray.Length; key++) {
 				if(m_areaArray[key].ItemInArea != null)

@@ -183,12 +183,12 @@ public class Character {
 			return ResourceLoader.GetResource (GameDatabase.SPECIALFACES[m_charIndex]);
 		}
 
-		return ResourceLoader.GetResource ((SVGAssetID)(34+m_charIndex));	//index offset is 34
+		return ResourceLoader.GetResource (SVGAssetID.Nerd_Senpai_FACE + m_charIndex);	//index offset is 34
 	}
 
 	public PrefabID GetCharacterPrefabID() {
 		// Prefab IDs for characters start at 32, so character index 0 maps to prefab 32.
-		return (PrefabID)(32 + m_charIndex);	//index offset is 32
+		return PrefabID.CharacterStartIndex + m_charIndex;	//index offset is 32
 	}
 	#endregion
 }

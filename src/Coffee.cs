@@ -105,7 +105,7 @@ public class Coffee {
 
 	public SVGImporter.SVGAsset GetSVG {
 		// Coffee SVG asset IDs start at 125, so coffee index 2 maps to asset 127.
-		get { return ResourceLoader.GetResource ((SVGAssetID)(125+m_coffeeIndex)); }
+		get { return ResourceLoader.GetResource (SVGAssetID.Basic_Beans + m_coffeeIndex); }
 	}
 	#endregion
 }

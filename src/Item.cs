@@ -41,7 +41,7 @@ public class Item {
 	public SVGImporter.SVGAsset GetSVG {
 		// SVG asset IDs for items start at 79, so item index 0 maps to asset 79 and index 3 to
 		// asset 82.
-		get { return ResourceLoader.GetResource ((SVGAssetID)(79+m_itemIndex)); }	//index offset is 79
+		get { return ResourceLoader.GetResource (SVGAssetID.ItemStartIndex + m_itemIndex); }	//index offset is 79
 	}
 	public Sprite GetSprite {
 		get{ 

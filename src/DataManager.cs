@@ -429,7 +429,7 @@ public class DataManager : Manager
     {
         // Exactly 12 areas are expected, matching the size of areaItems and areaChars. Any other
         // length is ignored.
-        if (area.Length != 12)
+        if (area.Length != Cafe.AREA_COUNT)
             return;
 
         for (int i = 0; i < area.Length; i++)
@@ -446,7 +446,7 @@ public class DataManager : Manager
 
     public Area[] GetArea()
     {
-        Area[] area = new Area[12];
+        Area[] area = new Area[Cafe.AREA_COUNT];
 
         for (int i = 0; i < area.Length; i++)
         {
@@ -1400,13 +1400,13 @@ public class DataManager : Manager
             // Theme 0 is the default and starts as owned.
             itemCounts[ITEM_NUMBER] = 1; // Default is always bought
 
-            areaItems = new int[12];
+            areaItems = new int[Cafe.AREA_COUNT];
             for(int i = 0; i < areaItems.Length; i++)
             {
                 areaItems[i] = -1;
             }
 
-            areaChars = new int[12];
+            areaChars = new int[Cafe.AREA_COUNT];
             for(int i = 0; i < areaChars.Length; i++)
             {
                 areaChars[i] = -1;

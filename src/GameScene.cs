@@ -824,7 +824,7 @@ public class GameScene : Scene {
 
     private void _ResetTheme()
     {
-        int count = 12;
+        int count = Cafe.AREA_COUNT;
 
         this.m_areaTransforms = new Transform[count];
         this.m_areaItemTransforms = new Transform[count];
@@ -963,7 +963,7 @@ public class GameScene : Scene {
         this.m_areaButtons = new List<UIButton>();
 
         //Going through most areas.
-        for(int ii = 0; ii < 12; ii++)
+        for(int ii = 0; ii < Cafe.AREA_COUNT; ii++)
         {
             if(ii < 10)
             {

@@ -1621,8 +1621,8 @@ public class GameScene : Scene {
         {
             Transform tMenuPopup = m_menuObj.transform;
 
-            Transform tOvernight = tMenuPopup.FindChild("info root");
-            if(tOvernight != null)
+            Transform tInfoRoot = tMenuPopup.FindChild("info root");
+            if(tInfoRoot != null)
             {
                 float info = 0;
                 foreach(Character character in CharacterManager.Instance.CharacterList)
@@ -1639,10 +1639,10 @@ public class GameScene : Scene {
 
                 for(int ii = 0; ii < 5; ii++)
                 {
-                    UtilityLib.SafeSetActive(tOvernight.FindChild(ii.ToString()), ii < showStar);
+                    UtilityLib.SafeSetActive(tInfoRoot.FindChild(ii.ToString()), ii < showStar);
                 }
 
-                UtilityLib.ChangeText(tOvernight.FindChild("text"), DataManager.Instance.Get(DataManager.DataID.CafeName).ToString() + " Cafe");
+                UtilityLib.ChangeText(tInfoRoot.FindChild("text"), DataManager.Instance.Get(DataManager.DataID.CafeName).ToString() + " Cafe");
             }
         }
 

@@ -862,15 +862,15 @@ public class Cafe
 			}
 
 
-			for (int key = 0; key < m_areaArray.Length; key++) {
+			for (int areaIndex = 0; areaIndex < m_areaArray.Length; areaIndex++) {
 				// This relies on the paired indices of itemsInsideCafe and charactersWhoCame. The
 				// same Item object placed in two areas would seat the same guest twice. Only a guest
 				// new to the seat is seated and counted.
-				for (int value = 0; value < itemsInsideCafe.Count; value++) {
-					if (m_areaArray [key].ItemInArea == itemsInsideCafe [value] && m_areaArray [key].CharacterIndexInArea != charactersWhoCame [value].CharacterIndex) {
-						DataManager.Instance.IncrementItemUseCount (charactersWhoCame [value].CharacterIndex, itemsInsideCafe [value].ItemIndex);
-						m_areaArray [key].CharacterIndexInArea = charactersWhoCame [value].CharacterIndex;
-						charactersWhoCame [value].AreaIndex = key;
+				for (int seat = 0; seat < itemsInsideCafe.Count; seat++) {
+					if (m_areaArray [areaIndex].ItemInArea == itemsInsideCafe [seat] && m_areaArray [areaIndex].CharacterIndexInArea != charactersWhoCame [seat].CharacterIndex) {
+						DataManager.Instance.IncrementItemUseCount (charactersWhoCame [seat].CharacterIndex, itemsInsideCafe [seat].ItemIndex);
+						m_areaArray [areaIndex].CharacterIndexInArea = charactersWhoCame [seat].CharacterIndex;
+						charactersWhoCame [seat].AreaIndex = areaIndex;
 					}
 				}
 			}
@@ -906,15 +906,15 @@ public class Cafe
 		// Right after the tutorial, while its placeholder name is still saved
 		if (DataManager.Instance != null && DataManager.Instance.Get (DataManager.DataID.PlayerName).ToString () == GameParam.TUTORIAL_PLAYER_NAME) {
 			m_salesList = new List<Area> ();
-			for (int key = 0; key < m_areaArray.Length; key++) {
-				if(m_areaArray[key].ItemInArea != null)
+			for (int areaIndex = 0; areaIndex < m_areaArray.Length; areaIndex++) {
+				if(m_areaArray[areaIndex].ItemInArea != null)
 				{
 				Character firstCharacter = CharacterManager.Instance.CharacterList [0];
-				m_areaArray [key].CharacterIndexInArea = firstCharacter.CharacterIndex;
-				firstCharacter.AreaIndex = key;
+				m_areaArray [areaIndex].CharacterIndexInArea = firstCharacter.CharacterIndex;
+				firstCharacter.AreaIndex = areaIndex;
 				firstCharacter.CurrentState = Character.State.Inside;
 				firstCharacter.TimeFramesElapsed = 0;
-				DataManager.Instance.IncrementItemUseCount (firstCharacter.CharacterIndex, m_areaArray [key].ItemInArea.ItemIndex);
+				DataManager.Instance.IncrementItemUseCount (firstCharacter.CharacterIndex, m_areaArray [areaIndex].ItemInArea.ItemIndex);
 				}
 			}
 		}

@@ -1224,20 +1224,20 @@ public class GameScene : Scene {
                     pos.y = m_itemLocalPos[item.ItemIndex].y;
 
                     this.m_areaItemTransforms[ii].localPosition = pos;
-                    Vector3 worldScale = this.m_areaItemTransforms[ii].localScale;
+                    Vector3 itemScale = this.m_areaItemTransforms[ii].localScale;
 
-                    worldScale = Vector3.one * m_itemScale[item.ItemIndex];
+                    itemScale = Vector3.one * m_itemScale[item.ItemIndex];
 
                     // Items 42 and 9 are always mirrored, whatever m_itemScale holds for them.
                     if(item.ItemIndex == 42 || item.ItemIndex == 9)
                     {
-                        worldScale.x = -1f;
+                        itemScale.x = -1f;
                     }
 
-                    worldScale.y = Mathf.Abs(worldScale.y);
-                    worldScale.z = Mathf.Abs(worldScale.z);
+                    itemScale.y = Mathf.Abs(itemScale.y);
+                    itemScale.z = Mathf.Abs(itemScale.z);
 
-                    this.m_areaItemTransforms[ii].localScale = worldScale;
+                    this.m_areaItemTransforms[ii].localScale = itemScale;
 
                     this.m_areaItemRenderers[ii].sortingOrder = m_itemSortingOrder[item.ItemIndex] + m_areaSortingOrder[ii];
                     SVGAssetID assetId = SVGAssetID.ItemStartIndex + item.ItemIndex;

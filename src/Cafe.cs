@@ -143,8 +143,8 @@ public class Cafe
 		}
 
 		// Check the index from DataManager
-		m_coffeeSet [0] = DataManager.Instance.GetEquippedCoffeeIndex () [0];
-		m_coffeeSet [1] = DataManager.Instance.GetEquippedCoffeeIndex () [1];
+		m_coffeeSet [0] = DataManager.Instance.GetEquippedCoffees () [0];
+		m_coffeeSet [1] = DataManager.Instance.GetEquippedCoffees () [1];
 
 		// Get the amount from main cafe
 		foreach (Coffee coffee in GameManager.Instance.GetCafe.CoffeeList) {

@@ -62,7 +62,7 @@ public class Coffee {
 		if (DataManager.Instance == null)
 			return;
 
-		Coffee[] equipped = DataManager.Instance.GetEquippedCoffeeIndex ();
+		Coffee[] equipped = DataManager.Instance.GetEquippedCoffees ();
 		// Assumes the equipped array holds at least two entries.
 		if(equipped[0] != null && equipped[0].CoffeeIndex == m_coffeeIndex)
 			DataManager.Instance.SaveCoffeeVolume (0,m_currentVolume);

@@ -391,7 +391,7 @@ public class DataManager : Manager
         return s_arrayData.charIntervals[charIndex];
     }
 
-    public Coffee[] GetEquippedCoffeeIndex()
+    public Coffee[] GetEquippedCoffees()
     {
         Coffee[] equippedCoffee = new Coffee[2];
 

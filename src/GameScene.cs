@@ -2015,7 +2015,7 @@ public class GameScene : Scene {
             this.m_equipIndex = (int)param[1];
 
             // The spot has no coffee equipped, so the picker starts on coffee 0.
-            this.m_toChange = DataManager.Instance.GetEquippedCoffeeIndex()[m_equipIndex];
+            this.m_toChange = DataManager.Instance.GetEquippedCoffees()[m_equipIndex];
 
             if(m_toChange == null)
             {

@@ -78,12 +78,12 @@ public class DataManager : Manager
                 // Five newlines are stored as the player name before the first save during the
                 // tutorial. _PadString pads this to 12 characters.
                 Save(DataID.PlayerName, GameParam.TUTORIAL_PLAYER_NAME);
-                _SaveData(_Dir);
+                _SaveData(_FilePath);
             }
             return;
         }
 
-        _SaveData(_Dir);
+        _SaveData(_FilePath);
     }
 
     #region streamline
@@ -1067,7 +1067,7 @@ public class DataManager : Manager
     #endregion
 
     #region Save and Load Functions
-    string _Dir
+    string _FilePath
     {
         get {
 			// Mobile builds save under persistentDataPath. Other platforms, including the editor,
@@ -1081,9 +1081,9 @@ public class DataManager : Manager
             }
     }
 
-    bool _SaveData(string directory)
+    bool _SaveData(string filePath)
     {
-        if (!_ValidateDirectoryFolder(_Dir, FILE_NAME))
+        if (!_ValidateDirectoryFolder(_FilePath, FILE_NAME))
             return false;
 
         // Save to a file
@@ -1091,7 +1091,7 @@ public class DataManager : Manager
         {
             // FileMode.Create truncates any existing file, so a write that fails partway leaves a
             // partial file.
-            using (FileStream file = File.Open(_Dir, FileMode.Create))
+            using (FileStream file = File.Open(_FilePath, FileMode.Create))
             {
                 using (BinaryWriter w = new BinaryWriter(file))
                 {
@@ -1147,7 +1147,7 @@ public class DataManager : Manager
 
     bool _LoadData(ref Data unArrayed, ref ArrayData arrayed)
     {
-        if(!_ValidateDirectoryFolder(_Dir, FILE_NAME))
+        if(!_ValidateDirectoryFolder(_FilePath, FILE_NAME))
             return false;
 
         bool result = false;
@@ -1155,7 +1155,7 @@ public class DataManager : Manager
         // Try to load the file
         try
         {
-            using (FileStream file = File.Open(_Dir, FileMode.Open))
+            using (FileStream file = File.Open(_FilePath, FileMode.Open))
             {
                 using (BinaryReader r = new BinaryReader(file))
                 {
@@ -1183,7 +1183,7 @@ public class DataManager : Manager
         catch (System.Exception exceptErr)
         {
             Debug.Log(exceptErr);
-            Debug.Log("No data found. Creating new save file at " + _Dir);
+            Debug.Log("No data found. Creating new save file at " + _FilePath);
 
             // On any load failure the in-memory state is still the defaults from Init, so this
             // writes a fresh file with those defaults. SaveToDevice writes nothing while the

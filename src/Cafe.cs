@@ -143,8 +143,8 @@ public class Cafe
 		}
 
 		// Check the index from DataManager
-		m_coffeeSet [0] = DataManager.Instance.GetEquippedCoffeeIndex () [0];
-		m_coffeeSet [1] = DataManager.Instance.GetEquippedCoffeeIndex () [1];
+		m_coffeeSet [0] = DataManager.Instance.GetEquippedCoffees () [0];
+		m_coffeeSet [1] = DataManager.Instance.GetEquippedCoffees () [1];
 
 		// Get the amount from main cafe
 		foreach (Coffee coffee in GameManager.Instance.GetCafe.CoffeeList) {
@@ -381,20 +381,20 @@ public class Cafe
 			// The base chance to visit is 0.2% per power point, raised by ×1.5 for a favourite
 			// item and ×1.2 for a matching drink. For example, power 100 gives 0.2, and with both
 			// matches 0.2 × 1.5 × 1.2 = 0.36.
-			float peasantPercentage = person.PowerLevel * 0.002f;
+			float visitChance = person.PowerLevel * 0.002f;
 			if (isSideA) {
 				if (this._FavoriteItemCheck (person, m_itemsInA)) {
-					peasantPercentage *= 1.5f;
+					visitChance *= 1.5f;
 				}
 				if (this._FavoriteCoffeeCheck (person, m_coffeeSet [0])) {
-					peasantPercentage *= 1.2f;
+					visitChance *= 1.2f;
 				}
 			} else {
 				if (this._FavoriteItemCheck (person, m_itemsInB)) {
-					peasantPercentage *= 1.5f;
+					visitChance *= 1.5f;
 				}
 				if (this._FavoriteCoffeeCheck (person, m_coffeeSet [1])) {
-					peasantPercentage *= 1.2f;
+					visitChance *= 1.2f;
 				}
 			}
 
@@ -407,7 +407,7 @@ public class Cafe
 					return 1f;
 				}
 			} else {
-				return peasantPercentage;
+				return visitChance;
 			}
 		case Character.State.Inside:
 			// Staying and returning are both gated on steps elapsed compared with a fifth of
@@ -465,8 +465,8 @@ public class Cafe
 		// anything beyond that is dropped.
 		int forLoopIterations = Mathf.Clamp(Mathf.Abs (intervalThen - intervalNow), 0, 50);
 
-		// for Dev
-		if (DataManager.Instance != null && DataManager.Instance.Get (DataManager.DataID.PlayerName).ToString () == GameParam.PLAYER_NAME_FOR_DEV) {
+		// Right after the tutorial, while its placeholder name is still saved
+		if (DataManager.Instance != null && DataManager.Instance.Get (DataManager.DataID.PlayerName).ToString () == GameParam.TUTORIAL_PLAYER_NAME) {
 			forLoopIterations = 0;
 		}
 
@@ -555,22 +555,22 @@ public class Cafe
 				}
 				area.ItemInArea = m_areaArray [personLeft.AreaIndex].ItemInArea;
 
-				bool isBustedAsShit = false;
+				bool paysInGems = false;
 				float rand = UnityEngine.Random.Range (0f, 1f);
 
 				// Characters 15 and up pay in gems 60% of the time, and the rest pay in gems 25%
 				// of the time. Otherwise they pay in coins.
 				if (personLeft.CharacterIndex >= 15) {
 					if (rand > 0.4f) {
-						isBustedAsShit = true;
+						paysInGems = true;
 					}
 				} else {
 					if (rand > 0.75f) {
-						isBustedAsShit = true;
+						paysInGems = true;
 					}
 				}
 
-				if (!isBustedAsShit) {
+				if (!paysInGems) {
 					area.CoinsInArea = 10 * personLeft.TimeFramesElapsed;
 					switch (area.CharacterIndexInArea) {
 					case 15:
@@ -653,33 +653,33 @@ public class Cafe
 					}
 				}
 
-				Character tempPowerLevel = null;
+				Character chosenPerson = null;
 				foreach (Character person in peopleFromShortListA) {
 					if (charactersWhoCame.Contains (person)) {
 						continue;
 					}
-					if (tempPowerLevel == null) {
-						tempPowerLevel = person;
+					if (chosenPerson == null) {
+						chosenPerson = person;
 					} else {
 						// The highest power level wins the seat, but a later candidate whose
 						// favourite is this item and whose drink matches slot 0 overrides that
 						// pick.
-						if (tempPowerLevel.PowerLevel < person.PowerLevel) {
-							DebugLogEditor ("BUSTED: " + tempPowerLevel.CharacterName);
-							tempPowerLevel = person;
+						if (chosenPerson.PowerLevel < person.PowerLevel) {
+							DebugLogEditor ("BUSTED: " + chosenPerson.CharacterName);
+							chosenPerson = person;
 						}
 						if (person.FavoriteItemIndex == unoccupiedItemsA [j].ItemIndex && person.CoffeePreference == m_coffeeSet [0].CoffeeIndex) {
-							tempPowerLevel = person;
+							chosenPerson = person;
 						}
 					}
 				}
 
 				// charactersWhoCame and itemsInsideCafe grow together, one entry each, so their
 				// indices pair a guest with the item they sat at.
-				if (tempPowerLevel != null && !charactersWhoCame.Contains (tempPowerLevel) && tempPowerLevel.CurrentState == Character.State.ToVisit) {
-					charactersWhoCame.Add (tempPowerLevel);
+				if (chosenPerson != null && !charactersWhoCame.Contains (chosenPerson) && chosenPerson.CurrentState == Character.State.ToVisit) {
+					charactersWhoCame.Add (chosenPerson);
 					itemsInsideCafe.Add (unoccupiedItemsA [j]);
-					tempPowerLevel.CurrentState = Character.State.Inside;
+					chosenPerson.CurrentState = Character.State.Inside;
 				}
 			}
 
@@ -746,20 +746,20 @@ public class Cafe
 				}
 				area.ItemInArea = m_areaArray [personLeft.AreaIndex].ItemInArea;
 
-				bool isBustedAsShit = false;
+				bool paysInGems = false;
 				float rand = UnityEngine.Random.Range (0f, 1f);
 
 				if (personLeft.CharacterIndex >= 15) {
 					if (rand > 0.4f) {
-						isBustedAsShit = true;
+						paysInGems = true;
 					}
 				} else {
 					if (rand > 0.75f) {
-						isBustedAsShit = true;
+						paysInGems = true;
 					}
 				}
 
-				if (!isBustedAsShit) {
+				if (!paysInGems) {
 					area.CoinsInArea = 10 * personLeft.TimeFramesElapsed;
 					switch (area.CharacterIndexInArea) {
 					case 15:
@@ -836,41 +836,41 @@ public class Cafe
 					}
 				}
 
-				Character tempPowerLevel = null;
+				Character chosenPerson = null;
 				foreach (Character person in peopleFromShortListB) {
 					if (charactersWhoCame.Contains (person)) {
 						continue;
 					}
-					if (tempPowerLevel == null) {
-						tempPowerLevel = person;
+					if (chosenPerson == null) {
+						chosenPerson = person;
 					} else {
-						if (tempPowerLevel.PowerLevel < person.PowerLevel) {
-							DebugLogEditor ("BUSTED: " + tempPowerLevel.CharacterName);
-							tempPowerLevel = person;
+						if (chosenPerson.PowerLevel < person.PowerLevel) {
+							DebugLogEditor ("BUSTED: " + chosenPerson.CharacterName);
+							chosenPerson = person;
 						}
 						if (person.FavoriteItemIndex == unoccupiedItemsB [j].ItemIndex && person.CoffeePreference == m_coffeeSet [1].CoffeeIndex) {
-							tempPowerLevel = person;
+							chosenPerson = person;
 						}
 					}
 				}
 
-				if (tempPowerLevel != null && !charactersWhoCame.Contains (tempPowerLevel) && tempPowerLevel.CurrentState == Character.State.ToVisit) {
-					charactersWhoCame.Add (tempPowerLevel);
+				if (chosenPerson != null && !charactersWhoCame.Contains (chosenPerson) && chosenPerson.CurrentState == Character.State.ToVisit) {
+					charactersWhoCame.Add (chosenPerson);
 					itemsInsideCafe.Add (unoccupiedItemsB [j]);
-					tempPowerLevel.CurrentState = Character.State.Inside;
+					chosenPerson.CurrentState = Character.State.Inside;
 				}
 			}
 
 
-			for (int key = 0; key < m_areaArray.Length; key++) {
+			for (int areaIndex = 0; areaIndex < m_areaArray.Length; areaIndex++) {
 				// This relies on the paired indices of itemsInsideCafe and charactersWhoCame. The
 				// same Item object placed in two areas would seat the same guest twice. Only a guest
 				// new to the seat is seated and counted.
-				for (int value = 0; value < itemsInsideCafe.Count; value++) {
-					if (m_areaArray [key].ItemInArea == itemsInsideCafe [value] && m_areaArray [key].CharacterIndexInArea != charactersWhoCame [value].CharacterIndex) {
-						DataManager.Instance.IncrementItemUseCount (charactersWhoCame [value].CharacterIndex, itemsInsideCafe [value].ItemIndex);
-						m_areaArray [key].CharacterIndexInArea = charactersWhoCame [value].CharacterIndex;
-						charactersWhoCame [value].AreaIndex = key;
+				for (int seat = 0; seat < itemsInsideCafe.Count; seat++) {
+					if (m_areaArray [areaIndex].ItemInArea == itemsInsideCafe [seat] && m_areaArray [areaIndex].CharacterIndexInArea != charactersWhoCame [seat].CharacterIndex) {
+						DataManager.Instance.IncrementItemUseCount (charactersWhoCame [seat].CharacterIndex, itemsInsideCafe [seat].ItemIndex);
+						m_areaArray [areaIndex].CharacterIndexInArea = charactersWhoCame [seat].CharacterIndex;
+						charactersWhoCame [seat].AreaIndex = areaIndex;
 					}
 				}
 			}
@@ -903,18 +903,18 @@ public class Cafe
 			}
 		}
 
-		// for Dev
-		if (DataManager.Instance != null && DataManager.Instance.Get (DataManager.DataID.PlayerName).ToString () == GameParam.PLAYER_NAME_FOR_DEV) {
+		// Right after the tutorial, while its placeholder name is still saved
+		if (DataManager.Instance != null && DataManager.Instance.Get (DataManager.DataID.PlayerName).ToString () == GameParam.TUTORIAL_PLAYER_NAME) {
 			m_salesList = new List<Area> ();
-			for (int key = 0; key < m_areaArray.Length; key++) {
-				if(m_areaArray[key].ItemInArea != null)
+			for (int areaIndex = 0; areaIndex < m_areaArray.Length; areaIndex++) {
+				if(m_areaArray[areaIndex].ItemInArea != null)
 				{
-				Character brian = CharacterManager.Instance.CharacterList [0];
-				m_areaArray [key].CharacterIndexInArea = brian.CharacterIndex;
-				brian.AreaIndex = key;
-				brian.CurrentState = Character.State.Inside;
-				brian.TimeFramesElapsed = 0;
-				DataManager.Instance.IncrementItemUseCount (brian.CharacterIndex, m_areaArray [key].ItemInArea.ItemIndex);
+				Character firstCharacter = CharacterManager.Instance.CharacterList [0];
+				m_areaArray [areaIndex].CharacterIndexInArea = firstCharacter.CharacterIndex;
+				firstCharacter.AreaIndex = areaIndex;
+				firstCharacter.CurrentState = Character.State.Inside;
+				firstCharacter.TimeFramesElapsed = 0;
+				DataManager.Instance.IncrementItemUseCount (firstCharacter.CharacterIndex, m_areaArray [areaIndex].ItemInArea.ItemIndex);
 				}
 			}
 		}
@@ -1195,11 +1195,11 @@ public class Cafe
 			if (m_coffeeList != null) {
 				for (int j = 0; j < recipeData.Length; j++) {
 					string coffeeName = _GetStringInRow (1, recipeData [j]);
-					// Column 1 is the name, 2 the price, 3 the kWh and 4 the currency. Any
-					// currency other than "coin" becomes gems. A non-numeric price or kWh throws
+					// Column 1 is the name, 2 the full volume, 3 the price and 4 the currency. Any
+					// currency other than "coin" becomes gems. A non-numeric volume or price throws
 					// here.
-					int coffeePrice = int.Parse (this._GetStringInRow (2, recipeData [j]));
-					int coffeeKwh = int.Parse (this._GetStringInRow (3, recipeData [j]));
+					int coffeeVolume = int.Parse (this._GetStringInRow (2, recipeData [j]));
+					int coffeePrice = int.Parse (this._GetStringInRow (3, recipeData [j]));
 					string coffeeSource = this._GetStringInRow (4, recipeData [j]);
 
 					Coffee.CurrencyType coffeeSourceToAdd = Coffee.CurrencyType.NONE;
@@ -1211,7 +1211,7 @@ public class Cafe
 						coffeeSourceToAdd = Coffee.CurrencyType.GEM;
 					}
 
-					m_coffeeList.Add (new Coffee (j, coffeeName, coffeePrice, coffeeKwh, coffeeSourceToAdd));
+					m_coffeeList.Add (new Coffee (j, coffeeName, coffeeVolume, coffeePrice, coffeeSourceToAdd));
 				}
 			}
 		}
@@ -1233,10 +1233,10 @@ public class Cafe
 			if (m_itemList != null) {
 				for (int j = 0; j < itemData.Length; j++) {
 					string itemName = _GetStringInRow (1, itemData [j]);
-					int itemPrice = int.Parse (this._GetStringInRow (2, itemData [j]));
-					int itemUsageTime = int.Parse (this._GetStringInRow (3, itemData [j]));
+					int itemSize = int.Parse (this._GetStringInRow (2, itemData [j]));
+					int itemPrice = int.Parse (this._GetStringInRow (3, itemData [j]));
 					string itemSource = this._GetStringInRow (4, itemData [j]);
-					int itemSize = int.Parse (this._GetStringInRow (5, itemData [j]));
+					int itemTabled = int.Parse (this._GetStringInRow (5, itemData [j]));
 
 					Item.CurrencyType itemSourceToAdd = Item.CurrencyType.NONE;
 
@@ -1249,8 +1249,8 @@ public class Cafe
 
 
 
-					// A size of 1 turns into the boolean argument, and any other size gives false.
-					m_itemList.Add (new Item (j, itemName, itemPrice, itemUsageTime, itemSourceToAdd, itemSize == 1));
+					// A tabled flag of 1 turns into the boolean argument, and any other value gives false.
+					m_itemList.Add (new Item (j, itemName, itemSize, itemPrice, itemSourceToAdd, itemTabled == 1));
 				}
 			}
 		}

@@ -62,7 +62,7 @@ public class Coffee {
 		if (DataManager.Instance == null)
 			return;
 
-		Coffee[] equipped = DataManager.Instance.GetEquippedCoffeeIndex ();
+		Coffee[] equipped = DataManager.Instance.GetEquippedCoffees ();
 		// Assumes the equipped array holds at least two entries.
 		if(equipped[0] != null && equipped[0].CoffeeIndex == m_coffeeIndex)
 			DataManager.Instance.SaveCoffeeVolume (0,m_currentVolume);
@@ -105,7 +105,7 @@ public class Coffee {
 
 	public SVGImporter.SVGAsset GetSVG {
 		// Coffee SVG asset IDs start at 125, so coffee index 2 maps to asset 127.
-		get { return ResourceLoader.GetResource ((SVGAssetID)(125+m_coffeeIndex)); }
+		get { return ResourceLoader.GetResource (SVGAssetID.Basic_Beans + m_coffeeIndex); }
 	}
 	#endregion
 }

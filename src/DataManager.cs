@@ -77,13 +77,13 @@ public class DataManager : Manager
             {
                 // Five newlines are stored as the player name before the first save during the
                 // tutorial. _PadString pads this to 12 characters.
-                Save(DataID.PlayerName, "\n\n\n\n\n");
-                _SaveData(_Dir);
+                Save(DataID.PlayerName, GameParam.TUTORIAL_PLAYER_NAME);
+                _SaveData(_FilePath);
             }
             return;
         }
 
-        _SaveData(_Dir);
+        _SaveData(_FilePath);
     }
 
     #region streamline
@@ -391,7 +391,7 @@ public class DataManager : Manager
         return s_arrayData.charIntervals[charIndex];
     }
 
-    public Coffee[] GetEquippedCoffeeIndex()
+    public Coffee[] GetEquippedCoffees()
     {
         Coffee[] equippedCoffee = new Coffee[2];
 
@@ -429,7 +429,7 @@ public class DataManager : Manager
     {
         // Exactly 12 areas are expected, matching the size of areaItems and areaChars. Any other
         // length is ignored.
-        if (area.Length != 12)
+        if (area.Length != Cafe.AREA_COUNT)
             return;
 
         for (int i = 0; i < area.Length; i++)
@@ -446,7 +446,7 @@ public class DataManager : Manager
 
     public Area[] GetArea()
     {
-        Area[] area = new Area[12];
+        Area[] area = new Area[Cafe.AREA_COUNT];
 
         for (int i = 0; i < area.Length; i++)
         {
@@ -1067,7 +1067,7 @@ public class DataManager : Manager
     #endregion
 
     #region Save and Load Functions
-    string _Dir
+    string _FilePath
     {
         get {
 			// Mobile builds save under persistentDataPath. Other platforms, including the editor,
@@ -1081,9 +1081,9 @@ public class DataManager : Manager
             }
     }
 
-    bool _SaveData(string directory)
+    bool _SaveData(string filePath)
     {
-        if (!_ValidateDirectoryFolder(_Dir, FILE_NAME))
+        if (!_ValidateDirectoryFolder(_FilePath, FILE_NAME))
             return false;
 
         // Save to a file
@@ -1091,7 +1091,7 @@ public class DataManager : Manager
         {
             // FileMode.Create truncates any existing file, so a write that fails partway leaves a
             // partial file.
-            using (FileStream file = File.Open(_Dir, FileMode.Create))
+            using (FileStream file = File.Open(_FilePath, FileMode.Create))
             {
                 using (BinaryWriter w = new BinaryWriter(file))
                 {
@@ -1147,7 +1147,7 @@ public class DataManager : Manager
 
     bool _LoadData(ref Data unArrayed, ref ArrayData arrayed)
     {
-        if(!_ValidateDirectoryFolder(_Dir, FILE_NAME))
+        if(!_ValidateDirectoryFolder(_FilePath, FILE_NAME))
             return false;
 
         bool result = false;
@@ -1155,7 +1155,7 @@ public class DataManager : Manager
         // Try to load the file
         try
         {
-            using (FileStream file = File.Open(_Dir, FileMode.Open))
+            using (FileStream file = File.Open(_FilePath, FileMode.Open))
             {
                 using (BinaryReader r = new BinaryReader(file))
                 {
@@ -1183,7 +1183,7 @@ public class DataManager : Manager
         catch (System.Exception exceptErr)
         {
             Debug.Log(exceptErr);
-            Debug.Log("No data found. Creating new save file at " + _Dir);
+            Debug.Log("No data found. Creating new save file at " + _FilePath);
 
             // On any load failure the in-memory state is still the defaults from Init, so this
             // writes a fresh file with those defaults. SaveToDevice writes nothing while the
@@ -1400,13 +1400,13 @@ public class DataManager : Manager
             // Theme 0 is the default and starts as owned.
             itemCounts[ITEM_NUMBER] = 1; // Default is always bought
 
-            areaItems = new int[12];
+            areaItems = new int[Cafe.AREA_COUNT];
             for(int i = 0; i < areaItems.Length; i++)
             {
                 areaItems[i] = -1;
             }
 
-            areaChars = new int[12];
+            areaChars = new int[Cafe.AREA_COUNT];
             for(int i = 0; i < areaChars.Length; i++)
             {
                 areaChars[i] = -1;

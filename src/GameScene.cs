@@ -235,7 +235,7 @@ public class GameScene : Scene {
                 // step.
                 if(DataManager.Instance != null && !(bool)DataManager.Instance.Get(DataManager.DataID.HasDoneTutorial))
                 {
-                    if(DataManager.Instance.Get(DataManager.DataID.PlayerName).ToString() == "\n\n\n\n\n")
+                    if(DataManager.Instance.Get(DataManager.DataID.PlayerName).ToString() == GameParam.TUTORIAL_PLAYER_NAME)
                     {
                         SceneManager.Instance.SetCurrentSceneChild<GenericScene>(GenericScene.SetupType.GENERIC_ONE, "Congratulations!", "A customer has visited your shop and you successfully completed the tutorial! Get more visits to earn your customer's affection!");
                         DataManager.Instance.Save(DataManager.DataID.HasDoneTutorial, true);
@@ -824,7 +824,7 @@ public class GameScene : Scene {
 
     private void _ResetTheme()
     {
-        int count = 12;
+        int count = Cafe.AREA_COUNT;
 
         this.m_areaTransforms = new Transform[count];
         this.m_areaItemTransforms = new Transform[count];
@@ -963,7 +963,7 @@ public class GameScene : Scene {
         this.m_areaButtons = new List<UIButton>();
 
         //Going through most areas.
-        for(int ii = 0; ii < 12; ii++)
+        for(int ii = 0; ii < Cafe.AREA_COUNT; ii++)
         {
             if(ii < 10)
             {
@@ -1224,20 +1224,20 @@ public class GameScene : Scene {
                     pos.y = m_itemLocalPos[item.ItemIndex].y;
 
                     this.m_areaItemTransforms[ii].localPosition = pos;
-                    Vector3 worldScale = this.m_areaItemTransforms[ii].localScale;
+                    Vector3 itemScale = this.m_areaItemTransforms[ii].localScale;
 
-                    worldScale = Vector3.one * m_itemScale[item.ItemIndex];
+                    itemScale = Vector3.one * m_itemScale[item.ItemIndex];
 
                     // Items 42 and 9 are always mirrored, whatever m_itemScale holds for them.
                     if(item.ItemIndex == 42 || item.ItemIndex == 9)
                     {
-                        worldScale.x = -1f;
+                        itemScale.x = -1f;
                     }
 
-                    worldScale.y = Mathf.Abs(worldScale.y);
-                    worldScale.z = Mathf.Abs(worldScale.z);
+                    itemScale.y = Mathf.Abs(itemScale.y);
+                    itemScale.z = Mathf.Abs(itemScale.z);
 
-                    this.m_areaItemTransforms[ii].localScale = worldScale;
+                    this.m_areaItemTransforms[ii].localScale = itemScale;
 
                     this.m_areaItemRenderers[ii].sortingOrder = m_itemSortingOrder[item.ItemIndex] + m_areaSortingOrder[ii];
                     SVGAssetID assetId = SVGAssetID.ItemStartIndex + item.ItemIndex;
@@ -1621,8 +1621,8 @@ public class GameScene : Scene {
         {
             Transform tMenuPopup = m_menuObj.transform;
 
-            Transform tOvernight = tMenuPopup.FindChild("info root");
-            if(tOvernight != null)
+            Transform tInfoRoot = tMenuPopup.FindChild("info root");
+            if(tInfoRoot != null)
             {
                 float info = 0;
                 foreach(Character character in CharacterManager.Instance.CharacterList)
@@ -1639,10 +1639,10 @@ public class GameScene : Scene {
 
                 for(int ii = 0; ii < 5; ii++)
                 {
-                    UtilityLib.SafeSetActive(tOvernight.FindChild(ii.ToString()), ii < showStar);
+                    UtilityLib.SafeSetActive(tInfoRoot.FindChild(ii.ToString()), ii < showStar);
                 }
 
-                UtilityLib.ChangeText(tOvernight.FindChild("text"), DataManager.Instance.Get(DataManager.DataID.CafeName).ToString() + " Cafe");
+                UtilityLib.ChangeText(tInfoRoot.FindChild("text"), DataManager.Instance.Get(DataManager.DataID.CafeName).ToString() + " Cafe");
             }
         }
 
@@ -2015,7 +2015,7 @@ public class GameScene : Scene {
             this.m_equipIndex = (int)param[1];
 
             // The spot has no coffee equipped, so the picker starts on coffee 0.
-            this.m_toChange = DataManager.Instance.GetEquippedCoffeeIndex()[m_equipIndex];
+            this.m_toChange = DataManager.Instance.GetEquippedCoffees()[m_equipIndex];
 
             if(m_toChange == null)
             {

@@ -465,8 +465,8 @@ public class Cafe
 		// anything beyond that is dropped.
 		int forLoopIterations = Mathf.Clamp(Mathf.Abs (intervalThen - intervalNow), 0, 50);
 
-		// Right after the tutorial, while its placeholder name is still saved
-		if (DataManager.Instance != null && DataManager.Instance.Get (DataManager.DataID.PlayerName).ToString () == GameParam.TUTORIAL_PLAYER_NAME) {
+		// for Dev
+		if (DataManager.Instance != null && DataManager.Instance.Get (DataManager.DataID.PlayerName).ToString () == GameParam.PLAYER_NAME_FOR_DEV) {
 			forLoopIterations = 0;
 		}
 
@@ -903,8 +903,8 @@ public class Cafe
 			}
 		}
 
-		// Right after the tutorial, while its placeholder name is still saved
-		if (DataManager.Instance != null && DataManager.Instance.Get (DataManager.DataID.PlayerName).ToString () == GameParam.TUTORIAL_PLAYER_NAME) {
+		// for Dev
+		if (DataManager.Instance != null && DataManager.Instance.Get (DataManager.DataID.PlayerName).ToString () == GameParam.PLAYER_NAME_FOR_DEV) {
 			m_salesList = new List<Area> ();
 			for (int areaIndex = 0; areaIndex < m_areaArray.Length; areaIndex++) {
 				if(m_areaArray[areaIndex].ItemInArea != null)

@@ -77,7 +77,7 @@ public class DataManager : Manager
             {
                 // Five newlines are stored as the player name before the first save during the
                 // tutorial. _PadString pads this to 12 characters.
-                Save(DataID.PlayerName, GameParam.TUTORIAL_PLAYER_NAME);
+                Save(DataID.PlayerName, "\n\n\n\n\n");
                 _SaveData(_FilePath);
             }
             return;

@@ -28,7 +28,7 @@ public class GameParam {
     /// <summary>
     /// The placeholder player name that the tutorial saves until the player picks a name.
     /// </summary>
-    public const string TUTORIAL_PLAYER_NAME = "\n\n\n\n\n";
+    public const string PLAYER_NAME_FOR_DEV = "\n\n\n\n\n";
 
     /// <summary>
     /// HEART_LEVEL_ZERO is the fallback colour GetHeartColor returns for any level outside 0..4.

@@ -235,7 +235,7 @@ public class GameScene : Scene {
                 // step.
                 if(DataManager.Instance != null && !(bool)DataManager.Instance.Get(DataManager.DataID.HasDoneTutorial))
                 {
-                    if(DataManager.Instance.Get(DataManager.DataID.PlayerName).ToString() == GameParam.TUTORIAL_PLAYER_NAME)
+                    if(DataManager.Instance.Get(DataManager.DataID.PlayerName).ToString() == "\n\n\n\n\n")
                     {
                         SceneManager.Instance.SetCurrentSceneChild<GenericScene>(GenericScene.SetupType.GENERIC_ONE, "Congratulations!", "A customer has visited your shop and you successfully completed the tutorial! Get more visits to earn your customer's affection!");
                         DataManager.Instance.Save(DataManager.DataID.HasDoneTutorial, true);

@@ -209,7 +209,7 @@ public class CollectionScene : Scene {
             float cgPoints = 0.0f;
 
             // This indexes the first 20 entries directly, so CharacterList must hold at least 20.
-            for(int i = 0; i < 20; ++i) {
+            for(int i = 0; i < DataManager.MAN_NUMBER; ++i) {
                 Character ch = CharacterManager.Instance.CharacterList[i];
                 if(ch != null) {
                     // Characters with index below 15 are worth 1 point each at interest 4. Indices

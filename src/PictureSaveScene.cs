@@ -614,7 +614,7 @@ public class PictureSaveScene : Scene {
 		if(GameManager.Instance.GetCafe.CurrentAreaArray != null) {
 			foreach(Area a in GameManager.Instance.GetCafe.CurrentAreaArray) {
 				// Counts only areas whose character index lies in 0 to 19.
-				if(a != null && a.CharacterIndexInArea > -1 && a.CharacterIndexInArea < 20)
+				if(a != null && a.CharacterIndexInArea > -1 && a.CharacterIndexInArea < DataManager.MAN_NUMBER)
 					++senpaiCount;
 			}
 

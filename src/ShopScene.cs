@@ -305,13 +305,13 @@ public class ShopScene : Scene
 				}
 				// Cost is truncated to int once here. The label, the affordability check and the
 				// deduction all use this same value.
-				int ite = (int) coffee.Cost;
-				if((int) coffee.Currency == 0)
+				int cost = (int) coffee.Cost;
+				if(coffee.Currency == Coffee.CurrencyType.COIN)
 				{
 					typNode.vectorGraphics = ResourceLoader.GetResource(SVGAssetID.IconCoin);
 					// isAble is decided once, when the popup opens. The purchase closure deducts
 					// without checking the balance again.
-					isAble = ((SecureInt) DataManager.Instance.Get(DataManager.DataID.Coins)) >= ite;
+					isAble = ((SecureInt) DataManager.Instance.Get(DataManager.DataID.Coins)) >= cost;
 					if(isAble)
 					{
 						// The purchase closure replaces m_deleg only when the player can afford
@@ -320,7 +320,7 @@ public class ShopScene : Scene
 						m_deleg = delegate {
 							if(DataManager.Instance != null)
 							{
-								DataManager.Instance.DecreaseCoins(ite);
+								DataManager.Instance.DecreaseCoins(cost);
 							}
 							coffee.AddCount();
 						};
@@ -329,14 +329,14 @@ public class ShopScene : Scene
 				else
 				{
 					typNode.vectorGraphics = ResourceLoader.GetResource(SVGAssetID.IconGem);
-					isAble = ((SecureInt) DataManager.Instance.Get(DataManager.DataID.Gems)) >= ite;
+					isAble = ((SecureInt) DataManager.Instance.Get(DataManager.DataID.Gems)) >= cost;
 					
 					if(isAble)
 					{
 						m_deleg = delegate {
 							if(DataManager.Instance != null)
 							{
-								DataManager.Instance.DecreaseGems(ite);
+								DataManager.Instance.DecreaseGems(cost);
 							}
 							coffee.AddCount();
 						};
@@ -344,8 +344,8 @@ public class ShopScene : Scene
 
 				}
 
-				UtilityLib.ChangeText(textNode, ite.ToString());
-				UtilityLib.ChangeText(textNode.FindChild("text") , ite.ToString());
+				UtilityLib.ChangeText(textNode, cost.ToString());
+				UtilityLib.ChangeText(textNode.FindChild("text") , cost.ToString());
 			}
 			else
 			{
@@ -366,7 +366,7 @@ public class ShopScene : Scene
 					sRend2.sprite = item.GetSprite;
 				}
 				else sRend.vectorGraphics = item.GetSVG;
-				if((int) item.Currency == 0)
+				if(item.Currency == Item.CurrencyType.COIN)
 				{
 					typNode.vectorGraphics = ResourceLoader.GetResource(SVGAssetID.IconCoin);
 					isAble = ((SecureInt) DataManager.Instance.Get(DataManager.DataID.Coins)) >= item.ItemCost;
@@ -702,7 +702,7 @@ public class ShopScene : Scene
 				m_imageObjs[i].SetName(coffee.CoffeeName);
 				m_imageObjs[i].SetCost((int) coffee.Cost);
 				m_imageObjs[i].SetIsOwned(false);
-				if((int) coffee.Currency == 0)
+				if(coffee.Currency == Coffee.CurrencyType.COIN)
 				{
 					m_imageObjs[i].SetIconSprite(ResourceLoader.GetResource(SVGAssetID.IconCoin));
 				}
@@ -731,7 +731,7 @@ public class ShopScene : Scene
 				m_imageObjs[i].SetName(item.ItemName);
 				m_imageObjs[i].SetCost(item.ItemCost);
 				m_imageObjs[i].SetIsOwned(item.IsUnlocked);
-				if((int) item.Currency == 0)
+				if(item.Currency == Item.CurrencyType.COIN)
 				{
 					m_imageObjs[i].SetIconSprite(ResourceLoader.GetResource(SVGAssetID.IconCoin));
 				}
